@@ -1,0 +1,11 @@
+using Microsoft.Drawing;
+
+
+namespace BriteLin
+{
+    public class ClassContactPictures
+    {
+        public string Name = null;
+        public IImage Picture = null;
+    }
+}

@@ -1,0 +1,308 @@
+namespace BriteLin
+{
+    #region << Using >>
+
+    using System;
+    using System.ComponentModel;
+    using System.Drawing.Imaging;
+    using System.IO;
+    using System.Reflection;
+    using Microsoft.WindowsMobile.PocketOutlook;
+    using Microsoft.Drawing;
+
+    #endregion << Using >>
+
+    /// <remarks>BriteLin / Questa classe serve per descrivere i caratteri di un multicontatto.</remarks>
+    internal class ClassMulticontatto
+    {
+        #region << Declarations command >>
+
+        //Attributi 
+        int en;
+        string eo;
+        string ep;
+        int eq;
+        int er;
+        #endregion << Declarations command >>
+
+        //Metodi getting/setting
+        public int MultiContact_id { get => en; set => en = value; }
+        public string name { get => eo; set=>eo=value; }
+        public string Thumb { get => ep; set=>ep=value; }
+        //Array che rappresenta tutti gli account utilizzati in questo multicontatto
+        public ClassContattoMC[] Contacts = new ClassContattoMC[1];
+        public int CountContacts { get => eq; set=>eq=value; }//Definisco il numero di contatti
+        public void AddContact(int Index_id, string name, string phone, string HourCorr)
+        {
+            if (Index_id > 0)
+            {
+                Array.Resize(ref Contacts, CountContacts + 1);
+                Contacts[CountContacts] = new ClassContattoMC();
+                Contacts[CountContacts].Contact_id = Index_id;
+                Contacts[CountContacts].name = name;
+                Contacts[CountContacts].phone = phone;
+                Contacts[CountContacts].HourCorr = HourCorr;
+                CountContacts += 1;
+            }
+        }
+
+        //Array che rappresenta tutti i servizi disponibili per questo multicontatto
+        public ClassServizioMC[] Services = new ClassServizioMC[1];
+        public int CountServices { get => er; set => er = value; }//Definisco il numero di servizi
+        public void AddServices(int Account_id, int Contact_id)
+        {
+            if (Account_id > 0 & Contact_id > 0)
+            {
+                Array.Resize(ref Services, CountServices + 1);
+                Services[CountServices] = new ClassServizioMC();
+                Services[CountServices].Account_id = Account_id;  
+                Services[CountServices].Contact_id = Contact_id;
+                CountServices += 1;
+            }
+        }
+
+        public bool SearchContact(string pname, string pnumber, out string HourCorr)
+        {
+            pnumber = ClassGlobalClass.UniformPhoneNumber(pnumber);
+
+            HourCorr = string.Empty;
+            foreach (ClassContattoMC c in Contacts)
+            {
+                if (c != null)
+                {
+                    string d = ClassGlobalClass.UniformPhoneNumber(c.phone);
+                    if (c.name.ToUpper() == pname.ToUpper() | d == pnumber)
+                    {
+                        HourCorr = c.HourCorr;
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
+        private ClassContactPictures[] ContactPicturesArray = new ClassContactPictures[1];
+        private int ContactPicturesArrayInd = 1;
+        
+        /// <summary>BriteLin/ ritorna l'immagine già memorizzata per il contatto specificato</summary>
+        private IImage SearchPictureByContactInArray(string Name)
+        {
+            foreach (ClassContactPictures s in ContactPicturesArray)
+            {
+                if (s != null)
+                {
+                    if (s.Name == Name & s.Picture != null)
+                    {
+                        return s.Picture;
+                    }
+                }
+            }
+            return null;
+        }
+        /// <summary>BriteLin/ ritorna un thumbnail di immagine riferito al contatto specificato</summary>
+        public IImage ReturnIThumbImageXContact(string ContactName)
+        {
+            IImage ReturnValue = null;
+            if (ClassConnection.gHideImages != "1")
+            {
+                IImage i = SearchPictureByContactInArray(ContactName);
+                if (i != null)
+                {
+                    i.GetThumbnail(65, 65, out ReturnValue);
+                    return ReturnValue;
+                }
+                OutlookSession s = new OutlookSession();
+                //Preparo un metodo di ricerca
+                PropertyDescriptor d = TypeDescriptor.GetProperties(typeof(Microsoft.WindowsMobile.PocketOutlook.Contact))["FileAs"];
+                //Scorre tutta la struttura dei multicontatti
+                foreach (ClassContattoMC i2 in Contacts)
+                {
+                    if (ContactName == i2.name)
+                    {
+                        //Scorre tutta la collezione dei contatti cercando il contatto
+                        int ContactIndex = s.Contacts.Items.Find(d, i2.name);
+                        if (ContactIndex != -1)
+                        {
+                            //Prendo il primo contatto estratto
+                            ItemId Id = s.Contacts.Items[ContactIndex].ItemId;
+                            try
+                            {
+                                Microsoft.WindowsMobile.PocketOutlook.Contact i3 = new Microsoft.WindowsMobile.PocketOutlook.Contact(Id);
+                                IImage p = null;
+                                MemoryStream j = new MemoryStream();
+                                i3.Picture.Save(j, ImageFormat.Bmp);
+                                ImagingFactory.GetImaging().CreateImageFromBuffer(j.GetBuffer(), (uint)j.Length, BufferDisposalFlag.BufferDisposalFlagNone, out p);
+                                if (p != null)
+                                {
+                                    ReturnValue = p;
+
+                                    //Salvo questa immagine all'interno di un array specifico, in modo tale da utilizzarlo con il prossimo contatto come thumbnail
+                                    Array.Resize(ref ContactPicturesArray, ContactPicturesArrayInd + 1);
+                                    ContactPicturesArray[ContactPicturesArrayInd] = new ClassContactPictures();
+                                    ContactPicturesArray[ContactPicturesArrayInd].Name = ContactName;
+                                    p.GetThumbnail(65, 65, out ContactPicturesArray[ContactPicturesArrayInd].Picture);
+                                    ContactPicturesArrayInd = ContactPicturesArrayInd + 1;
+                                    //Chiudo definitivamente
+                                    p = null;
+                                    j.Dispose();
+                                    return ReturnValue;
+                                }
+                                else
+                                {
+                                    p = null;
+                                    j.Dispose();
+                                }
+                            }
+                            catch
+                            {
+                            }
+                        }
+                    }
+                }
+                s.Dispose();
+                ReturnValue = ReturnIThumbImage();
+            }
+            return ReturnValue;
+        }
+
+        /// <summary>BriteLin/ rappresenta il loader della thumbs</summary>
+        public IImage IThumbImage = null;
+        // ReturnIThumbImage() restituisce un thumbnail di immagine relativa a questo multicontatto
+        public IImage ReturnIThumbImage()
+        {
+            IImage ReturnValue = null;
+
+            if (ClassConnection.gHideImages != "1")
+            {
+                if (IThumbImage == null)
+                {
+                    if (this.Thumb != string.Empty & this.Thumb != null)
+                    {
+                        if (this.Thumb.Contains(".jpg") | this.Thumb.Contains(".png") | this.Thumb.Contains(".gif") | this.Thumb.Contains(".bmp"))
+                        {
+                            string Percorso = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                            Percorso = Percorso + "\\Resources\\ContactPictures\\" + this.Thumb;
+
+                            try
+                            {
+                                ImagingFactory.GetImaging().CreateImageFromFile(Percorso, out ReturnValue);
+                            }
+                            catch
+                            {
+                                return ReturnValue;
+                            }
+
+                            if (ClassGlobalClass.IsVga() == true)
+                            {
+                                ReturnValue.GetThumbnail(65, 65, out IThumbImage);
+                                ReturnValue.GetThumbnail(65, 65, out ReturnValue);
+                            }
+                            else
+                            {
+                                ReturnValue.GetThumbnail(35, 35, out IThumbImage);
+                                ReturnValue.GetThumbnail(35, 35, out ReturnValue);
+                            }
+                        }
+                        else //Recupero la thumb tramite i contatti
+                        {
+                            OutlookSession o = new OutlookSession();
+                            //Preparo un metodo di ricerca
+                            PropertyDescriptor d = TypeDescriptor.GetProperties(typeof(Microsoft.WindowsMobile.PocketOutlook.Contact))["FileAs"];
+                            foreach (ClassContattoMC mc in Contacts)
+                            {
+                                if (mc != null)
+                                {
+                                    if (Thumb == mc.name)
+                                    {
+                                        int ContactIndex = o.Contacts.Items.Find(d, mc.name);
+                                        if (ContactIndex != -1)
+                                        {
+                                            ItemId Id = o.Contacts.Items[ContactIndex].ItemId;
+                                            try
+                                            {
+                                                Microsoft.WindowsMobile.PocketOutlook.Contact c1 = new Microsoft.WindowsMobile.PocketOutlook.Contact(Id);
+                                                MemoryStream i = new MemoryStream();
+                                                c1.Picture.Save(i, ImageFormat.Bmp);
+                                                IImage p = null;
+                                                ImagingFactory.GetImaging().CreateImageFromBuffer(i.GetBuffer(), (uint)i.Length, BufferDisposalFlag.BufferDisposalFlagNone, out p);
+                                                if (p != null)
+                                                {
+                                                    if (ClassGlobalClass.IsVga() == true)
+                                                    {
+                                                        p.GetThumbnail(65, 65, out IThumbImage);
+                                                        p.GetThumbnail(65, 65, out ReturnValue);
+                                                    }
+                                                    else
+                                                    {
+                                                        p.GetThumbnail(35, 35, out IThumbImage);
+                                                        p.GetThumbnail(35, 35, out ReturnValue);
+                                                    }
+                                                    p = null;
+                                                    i.Dispose();
+                                                }
+                                            }
+                                            catch
+                                            {
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                            o.Dispose();
+                        }
+                    }
+                }
+                else
+                {
+                    if (ClassGlobalClass.IsVga() == true)
+                    {
+                        IThumbImage.GetThumbnail(65, 65, out ReturnValue);
+                    }
+                    else
+                    {
+                        IThumbImage.GetThumbnail(35, 35, out ReturnValue);
+                    }
+                }
+            }
+            return ReturnValue;
+        }
+
+        
+        public string ReturnNumberForSend(int ServiceAccount_id)
+        {
+            string ReturnValue = string.Empty;
+
+            //Scorro i servizi
+            foreach (ClassServizioMC mc in Services)
+            {
+                if (mc.Account_id == ServiceAccount_id)
+                {
+                    //Scorro i contatti
+                    foreach (ClassContattoMC mc1 in Contacts)
+                    {
+                        if (mc1.Contact_id == mc.Contact_id)
+                        {
+                            ReturnValue = mc1.phone;
+                            return ReturnValue;
+                        }
+                    }
+                }
+            }
+            return ReturnValue;
+        }
+
+        public string ReturnNumberByName(string ContactName)
+        {
+            string ReturnValue = string.Empty;
+            foreach (ClassContattoMC child in Contacts)
+            {
+                if (child.name == ContactName)
+                {
+                    ReturnValue = child.phone;
+                    return ReturnValue;
+                }
+            }
+            return ReturnValue;
+        }
+    }
+}
