@@ -10,8 +10,6 @@ using Microsoft.WindowsMobile.PocketOutlook.MessageInterception;
 using Microsoft.WindowsMobile.Status;
 using System.IO;
 using Microsoft.Win32;
-using WMPLib;
-using MAPI;
 using SensePanelItemEx;
 using System.Reflection;
 using StedySoft.SenseSDK;
@@ -176,7 +174,7 @@ namespace BriteLin
                 if (!File.Exists(PathEsecuzioneAutomatica + "\\BriteLin.lnk"))
                 {
                     StringBuilder sbShortcut = new StringBuilder(PathEsecuzioneAutomatica + "\\BriteLin.lnk");
-                    string myAssemblyName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                    string myAssemblyName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                     StringBuilder pathFile = new StringBuilder(myAssemblyName + "\\BriteLin.exe");
                     ClassGlobalClass.SHCreateShortcut(sbShortcut, pathFile);
                 }

@@ -177,7 +177,7 @@ namespace BriteLin {
 
             if (ThumbSelected != null) {
                 if (ThumbSelected.Contains(".jpg") | ThumbSelected.Contains(".png") | ThumbSelected.Contains(".gif") | ThumbSelected.Contains(".bmp")) {
-                    string myTempPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                    string myTempPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                     myTempPath = myTempPath + "\\Resources\\ContactPictures\\" + ThumbSelected;
                     if (!System.IO.File.Exists(myTempPath)) {
                         NotFileThumb = true;
@@ -1010,7 +1010,7 @@ namespace BriteLin {
 
             #region Populate by Xml resources location
             bool ImagineTrovata2 = false;
-            string ReadFilePath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+            string ReadFilePath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
             ReadFilePath = ReadFilePath + "\\Resources\\ContactPictures\\";
             if (!System.IO.Directory.Exists(ReadFilePath)) {
                 System.IO.Directory.CreateDirectory(ReadFilePath);

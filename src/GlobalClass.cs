@@ -1,6 +1,6 @@
 using System;
 using StedySoft.SenseSDK;
-using StedySoft.SenseSDK.UIControlsCE;
+using DrawingCE = StedySoft.SenseSDK.DrawingCE;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;

@@ -158,7 +158,7 @@ namespace BriteLin
                 senseThumb.Children.Add(SenseDivider);
 
                 bool GetSomethingFromThumb = false;
-                string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 path += "\\Resources\\ContactPictures\\";
                 if (!Directory.Exists(path))
                 {

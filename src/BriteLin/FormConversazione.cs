@@ -1164,11 +1164,11 @@ namespace BriteLin
                 if (ClassConnection.gHideImages != "1")
                 {
                     //Cambio Simbolo Divider
-                    string thumbFilename11 = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                    string thumbFilename11 = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                     thumbFilename11 = thumbFilename11 + "\\Resources\\ServiceIcons\\" + ServiceID.ToString() + ".png";
                     if (System.IO.File.Exists(thumbFilename11) == false)
                     {
-                        thumbFilename11 = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                        thumbFilename11 = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                         thumbFilename11 = thumbFilename11 + "\\Resources\\ServiceIcons\\0.png";
                         if (System.IO.File.Exists(thumbFilename11) == false)
                         {
@@ -1271,11 +1271,11 @@ namespace BriteLin
             {
 
                 //Cambio Simbolo Divider
-                string thumbFilename11 = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                string thumbFilename11 = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                 thumbFilename11 = thumbFilename11 + "\\Resources\\ServiceIcons\\" + ServiceID.ToString() + ".png";
                 if (System.IO.File.Exists(thumbFilename11) == false)
                 {
-                    thumbFilename11 = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                    thumbFilename11 = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                     thumbFilename11 = thumbFilename11 + "\\Resources\\ServiceIcons\\0.png";
                     if (System.IO.File.Exists(thumbFilename11) == false)
                     {

@@ -401,11 +401,11 @@ namespace BriteLin
 				}
 				if (ClassConnection.gHideImages != "1")
 				{
-					string text = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+					string text = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 					text = text + "\\Resources\\ServiceIcons\\" + num2.ToString() + ".png";
 					if (!File.Exists(text))
 					{
-						text = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+						text = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 						text += "\\Resources\\ServiceIcons\\0.png";
 						this.DividerThumb = (File.Exists(text) ? new Bitmap(text) : null);
 					}
@@ -498,11 +498,11 @@ namespace BriteLin
 			}
 			if (ClassConnection.gHideImages != "1")
 			{
-				string text = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+				string text = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 				text = text + "\\Resources\\ServiceIcons\\" + this.ServiceID.ToString() + ".png";
 				if (!File.Exists(text))
 				{
-					text = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+					text = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 					text += "\\Resources\\ServiceIcons\\0.png";
 					this.senseDividerStatusBar.Thumbnail = (File.Exists(text) ? new Bitmap(text) : null);
 				}

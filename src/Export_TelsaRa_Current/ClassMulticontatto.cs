@@ -180,7 +180,7 @@ namespace BriteLin
                     {
                         if (this.Thumb.Contains(".jpg") | this.Thumb.Contains(".png") | this.Thumb.Contains(".gif") | this.Thumb.Contains(".bmp"))
                         {
-                            string Percorso = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                            string Percorso = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                             Percorso = Percorso + "\\Resources\\ContactPictures\\" + this.Thumb;
 
                             try

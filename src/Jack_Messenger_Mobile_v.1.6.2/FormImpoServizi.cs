@@ -67,12 +67,12 @@ namespace BriteLin
                     if (ClassConnection.gHideImages != "1")
                     {
                         string path = System.IO.Path.GetDirectoryName(
-                                 System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                                 System.Reflection.Assembly.GetExecutingAssembly().Location);
                         path = path + "\\Resources\\ServiceIcons\\" + ClassConnection.ElencoServizi[i].Service_id + ".png";
                         if (!System.IO.File.Exists(path))
                         {
                             path = System.IO.Path.GetDirectoryName(
-                                 System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                                 System.Reflection.Assembly.GetExecutingAssembly().Location);
                             path = path + "\\Resources\\ServiceIcons\\0.png";
                             if (!System.IO.File.Exists(path))
                             {

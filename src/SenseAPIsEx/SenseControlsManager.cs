@@ -2,8 +2,6 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using StedySoft.SenseSDK;
-using DrawingCEEx.DrawingExP;
-using DrawingCEEx.OpenNETCFEx;
 
 namespace DrawingCEEx.SenseAPIsEx
 {

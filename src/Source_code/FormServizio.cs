@@ -401,7 +401,7 @@ namespace BriteLin
 				}
 				//xml path
 				XmlDocument xmlDoc = new XmlDocument();
-				string curFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+				string curFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 				curFile = curFile + @"\config\Services.xml";
 				xmlDoc.Load(curFile);
 
@@ -536,7 +536,7 @@ namespace BriteLin
 			}
 			//xml path
 			XmlDocument xmlDoc = new XmlDocument();
-			string curFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string curFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 			curFile = curFile + @"\config\Services.xml";
 			xmlDoc.Load(curFile);
 

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using BriteLin.Classi;
 using StedySoft.SenseSDK;
 using System.Reflection;
 using System.Text;
@@ -73,7 +72,7 @@ namespace BriteLin
             InitializeComponent();
             InitializeControls();
 
-            Text = BriteLin.Classi.ClassGlobalClass.DialogTitle;
+            Text = ClassGlobalClass.DialogTitle;
         }
 
         #region Dispose
@@ -806,7 +805,7 @@ namespace BriteLin
         {
             FormSelectThumbXUser frm = new FormSelectThumbXUser();
 
-            BriteLin.Classi.WinCE.Dialogs.ShowDialog(frm, this);
+            WinCE.Dialogs.ShowDialog(frm, this);
 
             frm.Dispose();
 
@@ -1016,10 +1015,10 @@ namespace BriteLin
                         if (!File.Exists(path + "\\BriteLin.lnk"))
                         {
                             StringBuilder strSC = new StringBuilder(path + "\\" + "BriteLin.lnk");
-                            string directory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                            string directory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                             StringBuilder strFile = new StringBuilder(directory + "\\" + "BriteLin.exe");
 
-                            BriteLin.Classi.ClassGlobalClass.SHCreateShortcut(strSC, strFile);
+                            ClassGlobalClass.SHCreateShortcut(strSC, strFile);
                         }
 
                     }

@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using JackTypes;
-using BriteLin.Classes;
 using System.ComponentModel;
 using System.Drawing;
 using Microsoft.WindowsMobile;
@@ -11,7 +9,6 @@ using Microsoft.WindowsMobile.Status;
 using Microsoft.WindowsMobile.Telephony;
 using Microsoft.WindowsCE;
 
-using BriteLin.Main;
 using StedySoft.SenseSDK;
 
 using System.Xml.Serialization;

@@ -88,7 +88,7 @@ namespace BriteLin
 			senseHeader.Dock = DockStyle.Top;
 			this.Controls.Add(senseHeader);
 
-			string path = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\Resources\\ContactPictures\\";
+			string path = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Resources\\ContactPictures\\";
 			if(System.IO.Directory.Exists(path) == false)
 			{
 				System.IO.Directory.CreateDirectory(path);

@@ -176,11 +176,11 @@ namespace BriteLin
                             senseItemServizioDisp.OnClick += new SensePanelItem.ClickEventHandler(this.senseItemServizioDisp_OnClick); 
                             if (ClassConnection.gHideImages != "1")
                             {
-                                string NomeFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                                string NomeFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                                 NomeFile = NomeFile + "\\Resources\\ServiceIcons\\" + ClassConnection.ElencoServiziDisp[i].Provider_id + ".png";
                                 if (!File.Exists(NomeFile))
                                 {
-                                    NomeFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                                    NomeFile = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                                     NomeFile = NomeFile + "\\Resources\\ServiceIcons\\0" + ".png";
                                     if (!File.Exists(NomeFile))
                                     {

@@ -188,7 +188,7 @@ namespace BriteLin
                 }
                 //aggiorno localmente l'xml
                 XmlDocument doc = new XmlDocument();
-                string localDir = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                string localDir = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 localDir += "\\config\\Abook.xml";
                 doc.Load(localDir);
                 XmlNode list = doc.LastChild;
@@ -294,7 +294,7 @@ namespace BriteLin
 
             //aggiorno localmente l'xml
             XmlDocument doc = new XmlDocument();
-            string localDir = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            string localDir = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             localDir += "\\config\\Abook.xml";
             doc.Load(localDir);
             XmlNode list = doc.LastChild;

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using StedySoft.SenseSDK;
+using DrawingCE = StedySoft.SenseSDK.DrawingCE;
 using System.Reflection;
 
 using System.Drawing;
@@ -32,7 +33,7 @@ namespace BriteLin
 
 			int centerPoint = tHeight / 2;
 
-            IImage tIImage = DrawingCE.SenseAPIs.SenseImage.LoadIImageFromFile(Assembly.GetExecutingAssembly().GetName().CodeBase.Substring(0, Assembly.GetExecutingAssembly().GetName().CodeBase.LastIndexOf("\\")) + @"\Resources\LogoJack.png");
+            IImage tIImage = DrawingCE.SenseAPIs.SenseImage.LoadIImageFromFile(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\Resources\LogoJack.png");
             System.Drawing.Size tImageSize = DrawingCE.SenseAPIs.SenseImage.GetIImageSize(tIImage);
 
             if (!DrawingCE.Resolution.ScreenIsVGA)

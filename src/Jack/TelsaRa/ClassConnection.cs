@@ -724,7 +724,7 @@ namespace BriteLin
 		public static string SetAccountXML(string User, string Password)
 		{
             Cursor.Current = Cursors.WaitCursor;
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			if (!Directory.Exists(DefaultPath + "\\config\\"))
 			{
 				Directory.CreateDirectory(DefaultPath + "\\config\\");
@@ -858,7 +858,7 @@ namespace BriteLin
             string TmpHideSendRequest = String.Empty;
             string TmpHideImages = string.Empty;
 			
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			if (!Directory.Exists(DefaultPath + "\\config\\"))
 			{
 				Directory.CreateDirectory(DefaultPath + "\\config\\");
@@ -1153,7 +1153,7 @@ namespace BriteLin
 					{
 						nameimage = "";
 					}
-					string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+					string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 					DefaultPath = DefaultPath + "\\Resources\\ContactPictures\\" + nameimage;
 					if(!File.Exists(DefaultPath))
 					{
@@ -1725,7 +1725,7 @@ namespace BriteLin
 		 **********************************************************************************/
 		public static string SaveRubricaXML(string Rubrica)
 		{
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\Abook.xml";
 			
 			if (!File.Exists(DefaultPath))
@@ -1771,7 +1771,7 @@ namespace BriteLin
 			
 			ClassBase64 Codec = new ClassBase64();
 
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\Abook.xml";
 			
 			if (!File.Exists(DefaultPath))
@@ -1924,7 +1924,7 @@ namespace BriteLin
 
             Cursor.Current = Cursors.WaitCursor;
 			XmlDocument doc = new XmlDocument();
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\Abook.xml";
 			
 			if (!File.Exists(DefaultPath))
@@ -2049,7 +2049,7 @@ namespace BriteLin
 		 **********************************************************************************/
 		public static string SaveServiziXML(string Servizi)
 		{
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\Services.xml";
 			
 			if (!File.Exists(DefaultPath))
@@ -2097,7 +2097,7 @@ namespace BriteLin
 			
 			bool ServizioFound = false;
 			
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
             ClassBase64 Codec = new ClassBase64();
 			ElencoServizi[0] = new ClassServizio();
 			ElencoServizi[0].Index = 0;
@@ -2279,7 +2279,7 @@ namespace BriteLin
 		 **********************************************************************************/
 		public static string SaveServiziDispXML(string Servizi)
 		{
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\Providers.xml";
 			
 			if (!File.Exists(DefaultPath))
@@ -2325,7 +2325,7 @@ namespace BriteLin
 			bool ServizioFound = false;
 
 			ClassBase64 Codec = new ClassBase64();
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\Providers.xml";
 			
 			if (!File.Exists(DefaultPath))
@@ -2436,7 +2436,7 @@ namespace BriteLin
 
             Cursor.Current = Cursors.WaitCursor;
 			XmlDocument doc = new XmlDocument();
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\Services.xml";
 			
 			if (!File.Exists(DefaultPath))
@@ -2735,7 +2735,7 @@ namespace BriteLin
             {
                 return false;
             }
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\Messages.xml";
 			
 			if (!File.Exists(DefaultPath))
@@ -2812,7 +2812,7 @@ namespace BriteLin
                 i++;
             }
             TextJMS = TextJMS.Replace("\\", string.Empty);
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\Messages.xml";
 			
 			if (!File.Exists(DefaultPath))
@@ -2867,7 +2867,7 @@ namespace BriteLin
 		{
 			bool ElencoFound = false;
 			
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\Messages.xml";
 			
 			if (!File.Exists(DefaultPath))
@@ -2963,7 +2963,7 @@ namespace BriteLin
 			
 			bool ElencoFound = false;
 			
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\Messages.xml";
 			
 			if (!File.Exists(DefaultPath))
@@ -3041,7 +3041,7 @@ namespace BriteLin
 
 			bool ElencoFound = false;
 			
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\Send.xml";
 			
 			if (!File.Exists(DefaultPath))
@@ -3426,7 +3426,7 @@ namespace BriteLin
 		 **********************************************************************************/
 		private static void SaveCellInfoOnFile(String CellInfo)
 		{
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\CellInfo.txt";
 
             if (!File.Exists(DefaultPath))
@@ -3456,7 +3456,7 @@ namespace BriteLin
 		 **********************************************************************************/
 		public static string SaveSendMsgToXML(ClassMessaggio MsgSend)
 		{
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\Send.xml";
 			
 			if (!File.Exists(DefaultPath))
@@ -3603,7 +3603,7 @@ namespace BriteLin
 		public static void DeleteReceivedMessage(ClassMessaggio messaggio)
 		{
 			XmlDocument doc = new XmlDocument();
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\Messages.xml";
 			doc.Load(DefaultPath);
 			XmlNode node = doc.LastChild;//viene usato per evitare il nodo vuoto di xmldeclaration
@@ -3644,7 +3644,7 @@ namespace BriteLin
 		public static void DeleteSentMessage(ClassMessaggio messaggio)
 		{
 			XmlDocument doc = new XmlDocument();
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\Send.xml";
 			doc.Load(DefaultPath);
 			XmlNode node = doc.LastChild;//viene usato per evitare il nodo vuoto di xmldeclaration
@@ -3687,7 +3687,7 @@ namespace BriteLin
 		{
 			bool ElencoFound = false;
 
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\MultiUsers.xml";
 			
 			if (!File.Exists(DefaultPath))
@@ -3813,7 +3813,7 @@ namespace BriteLin
         public static void SaveMultiContact(int MultiContact_id, string MultiContactName, string ThumbName, ArrayList Contacts, ArrayList ServiziRisposta)
 		{
 			XmlDocument doc = new XmlDocument();
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\MultiUsers.xml";
 			
 			if (!File.Exists(DefaultPath))
@@ -3970,7 +3970,7 @@ namespace BriteLin
 		public static bool EliminaMultiContact(int MultiContact_id)
 		{
 			XmlDocument doc = new XmlDocument();
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			DefaultPath = DefaultPath + "\\config\\MultiUsers.xml";
 			if (!File.Exists(DefaultPath))
 			{
@@ -4229,7 +4229,7 @@ namespace BriteLin
 		 **********************************************************************************/
 		public static bool SetFirmaXML()
 		{
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			if (!Directory.Exists(DefaultPath + "\\config\\"))
 			{
 				Directory.CreateDirectory(DefaultPath + "\\config\\");
@@ -4288,7 +4288,7 @@ namespace BriteLin
 			string TmpUseFirmaAnswerMsg = string.Empty;
 			string TmpUseFirmaForwardMsg = string.Empty;
 
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			if (!Directory.Exists(DefaultPath + "\\config\\"))
 			{
 				Directory.CreateDirectory(DefaultPath + "\\config\\");
@@ -4375,7 +4375,7 @@ namespace BriteLin
 		 **********************************************************************************/
 		public static bool CheckCreateStatisticsXML()
 		{
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			if (!Directory.Exists(DefaultPath + "\\config\\"))
 			{
 				Directory.CreateDirectory(DefaultPath + "\\config\\");
@@ -4432,7 +4432,7 @@ namespace BriteLin
 			pMsgTotMese = string.Empty;
 			Servizi = new ClassStatXServizio[1];
 			
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			if (!Directory.Exists(DefaultPath + "\\config\\"))
 			{
 				Directory.CreateDirectory(DefaultPath + "\\config\\");
@@ -4572,7 +4572,7 @@ namespace BriteLin
 			XmlDocument doc = new XmlDocument();
 			Boolean IsMonthNow = false;
 			Boolean IsDayNow = false;
-			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string DefaultPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			if (!Directory.Exists(DefaultPath + "\\config\\"))
 			{
 				Directory.CreateDirectory(DefaultPath + "\\config\\");

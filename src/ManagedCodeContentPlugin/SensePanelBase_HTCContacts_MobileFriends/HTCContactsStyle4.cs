@@ -8,7 +8,7 @@ namespace SensePanelItemEx
     using StedySoft.SenseSDK.DrawingCE.SenseAPIs;
     using Microsoft.Drawing;
     using DrawingCEEx.SenseAPIsEx;
-    using DrawingCEEx.SenseAPIsEx.SenseControlsManager;
+    using static DrawingCEEx.SenseAPIsEx.SenseControlsManager;
 
     public class HTCContactsStyle4 : SensePanelBase, IDisposable
     {

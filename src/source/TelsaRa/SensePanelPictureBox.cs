@@ -9,7 +9,6 @@ using StedySoft.SenseSDK.DrawingCE;
 using StedySoft.SenseSDK;
 using Microsoft.Drawing;
 
-using TelsaRa.Classes;
 
 namespace SensePanelPictureBox
 {

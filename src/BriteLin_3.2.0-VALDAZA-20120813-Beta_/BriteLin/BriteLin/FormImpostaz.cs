@@ -341,8 +341,7 @@ namespace BriteLin
             // pictureAccount
             //
             this.pictureAccount.BackColor = System.Drawing.Color.White;
-            this.pictureAccount.Image = new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase.Substring(0,
-                        System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase.LastIndexOf("\\")) + "\\Resources\\Icons\\Account.jpg");
+            this.pictureAccount.Image = new System.Drawing.Bitmap(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Resources\\Icons\\Account.jpg");
             this.pictureAccount.Location = new System.Drawing.Point(63, 38);
             this.pictureAccount.Name = "pictureAccount";
             this.pictureAccount.Size = new System.Drawing.Size(151, 149);
@@ -352,8 +351,7 @@ namespace BriteLin
             // pictureRubrica
             //
             this.pictureRubrica.BackColor = System.Drawing.Color.White;
-            this.pictureRubrica.Image = new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase.Substring(0,
-                        System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase.LastIndexOf("\\")) + "\\Resources\\Icons\\Rubrica.jpg");
+            this.pictureRubrica.Image = new System.Drawing.Bitmap(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Resources\\Icons\\Rubrica.jpg");
             this.pictureRubrica.Location = new System.Drawing.Point(262, 16);
             this.pictureRubrica.Name = "pictureRubrica";
             this.pictureRubrica.Size = new System.Drawing.Size(161, 171);
@@ -371,8 +369,7 @@ namespace BriteLin
             // pictureBox1
             //
             this.pictureBox1.BackColor = System.Drawing.Color.White;
-            this.pictureBox1.Image = new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase.Substring(
-                                    0, System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase.LastIndexOf("\\")) +
+            this.pictureBox1.Image = new System.Drawing.Bitmap(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) +
                                     "\\Resources\\Icons\\Servizi.jpg");
             this.pictureBox1.Location = new System.Drawing.Point(54, 307);
             this.pictureBox1.Name = "pictureBox1";
@@ -399,8 +396,7 @@ namespace BriteLin
             // pictureBoxGestContatti
             //
             this.pictureBoxGestContatti.BackColor = System.Drawing.Color.White;
-            this.pictureBoxGestContatti.Image = new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase.Substring(0,
-                        System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase.LastIndexOf("\\")) + "\\Resources\\Icons\\Contatti.jpg");
+            this.pictureBoxGestContatti.Image = new System.Drawing.Bitmap(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Resources\\Icons\\Contatti.jpg");
             this.pictureBoxGestContatti.Location = new System.Drawing.Point(262, 307);
             this.pictureBoxGestContatti.Name = "pictureBoxGestContatti";
             this.pictureBoxGestContatti.Size = new System.Drawing.Size(161, 149);

@@ -9,7 +9,6 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Reflection;
 
-using Resource;
 
 #region Definitions
 using StedySoft.SenseSDK;
@@ -20,7 +19,6 @@ using StedySoft.SenseSDK.DrawingCE.SenseAPIs;
 using DrawingCEEx.SenseAPIsEx;
 #endregion
 #region CustomClasses
-using TelsaRa.Classes;
 #endregion
 #region FactoryBasedImaging
 using Microsoft.Drawing;

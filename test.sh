@@ -1,0 +1,9 @@
+#!/usr/bin/env bash
+# Builds BriteLin, its stand-ins and tests, then runs the tests under Mono on a 480x640 Xvfb screen (the VGA phone).
+set -euo pipefail
+cd "$(dirname "$0")"
+dotnet build BriteLin.sln -nologo -v q
+runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+export MONO_IOMAP=all LANG=it_IT.UTF-8
+xvfb-run -a -s "-screen 0 480x640x24" \
+  mono "$runner" tests/BriteLin.Tests/bin/Debug/net48/BriteLin.Tests.dll -noshadow -parallel none "$@"

@@ -1,0 +1,163 @@
+// Test helpers: a fresh config\ and a fresh copy of the phone (device/) for each test, and one UI thread with a
+// message loop on which the program's code runs while the test answers its modal dialogs as a user would.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BriteLin.Tests
+{
+    public static class Phone
+    {
+        public static readonly string ExeDir = Path.GetDirectoryName(typeof(ClassConnection).Assembly.Location);
+
+        public static string Repo
+        {
+            get
+            {
+                string dir = ExeDir;
+                while (!File.Exists(Path.Combine(dir, "BriteLin.sln")))
+                    dir = Path.GetDirectoryName(dir);
+                return dir;
+            }
+        }
+
+        public static string Config(string file) { return Path.Combine(ExeDir, "config", file); }
+        public static string Device(string file) { return Path.Combine(ExeDir, "device", file); }
+
+        /// <summary>A new phone: no config, the seeded device, the program's state as at start.</summary>
+        public static void Reset()
+        {
+            foreach (string dir in new[] { "config", "device" })
+                if (Directory.Exists(Path.Combine(ExeDir, dir)))
+                    Directory.Delete(Path.Combine(ExeDir, dir), true);
+            Directory.CreateDirectory(Path.Combine(ExeDir, "config"));
+            string seed = Path.Combine(Repo, "stubs", "device");
+            foreach (string file in Directory.GetFiles(seed, "*", SearchOption.AllDirectories))
+            {
+                string to = Path.Combine(ExeDir, "device", file.Substring(seed.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(file, to);
+            }
+            ClassConnection.SenderListMsg = new ClassSenderList[0];
+            ClassConnection.SenderListMsgLoaded = false;
+            ClassConnection.LastSMSLoaded = new DateTime();
+            ClassConnection.MultiContacts = new ClassMulticontatto[1];
+            ClassConnection.multiContactsLoaded = false;
+            ClassConnection.RubricaJack = new ClassContattoJack[1];
+            ClassConnection.ElencoServizi = new ClassServizio[100];
+            ClassConnection.ElencoServiziDisp = new ClassServizioDisp[5000];
+            string user, password;
+            ClassConnection.GetAccountXML(out user, out password);
+        }
+
+        public static void Write(string path, string text)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, text);
+        }
+    }
+
+    public static class Ui
+    {
+        private static readonly Control _host;
+        public static readonly List<string> Messages = new List<string>();
+
+        static Ui()
+        {
+            ManualResetEvent ready = new ManualResetEvent(false);
+            Control host = null;
+            Thread thread = new Thread(() =>
+            {
+                host = new Control();
+                host.CreateControl();
+                IntPtr handle = host.Handle;
+                ready.Set();
+                Application.Run();
+            });
+            thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            ready.WaitOne();
+            _host = host;
+        }
+
+        /// <summary>Runs the code on the UI thread and waits for its result.</summary>
+        public static T Call<T>(Func<T> code)
+        {
+            T result = default(T);
+            Run(() => { result = code(); });
+            return result;
+        }
+
+        /// <summary>
+        /// Runs the code on the UI thread. Each modal window it opens gets the next answer: a text clicks that
+        /// button of a message box (its text is kept in Messages), an Action&lt;Form&gt; acts on the window.
+        /// </summary>
+        public static void Run(Action code, params object[] answers)
+        {
+            Exception error = null;
+            ManualResetEvent done = new ManualResetEvent(false);
+            HashSet<Form> seen = new HashSet<Form>(Open());
+            _host.BeginInvoke((Action)(() =>
+            {
+                try { code(); }
+                catch (Exception e) { error = e; }
+                finally { done.Set(); }
+            }));
+            int next = 0;
+            DateTime deadline = DateTime.Now.AddSeconds(60);
+            while (!done.WaitOne(150))
+            {
+                Assert.True(DateTime.Now < deadline, "timed out; dialogs answered: " + next);
+                Form dialog = Open().LastOrDefault(f => f.Modal && f.Visible && !seen.Contains(f));
+                if (dialog == null)
+                    continue;
+                seen.Add(dialog);
+                Assert.True(next < answers.Length, "unexpected dialog: " + Describe(dialog));
+                object answer = answers[next++];
+                _host.BeginInvoke((Action)(() => Answer(dialog, answer)));
+            }
+            if (error != null)
+                throw new Exception("the program failed", error);
+            Assert.Equal(answers.Length, next);
+        }
+
+        private static List<Form> Open()
+        {
+            return (List<Form>)_host.Invoke((Func<List<Form>>)(() => Application.OpenForms.Cast<Form>().ToList()));
+        }
+
+        private static string Describe(Form dialog)
+        {
+            return (string)_host.Invoke((Func<string>)(() => dialog.Name + ": " + string.Join(" | ", All(dialog).Select(c => c.Text))));
+        }
+
+        public static IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control inner in All(c))
+                    yield return inner;
+            }
+        }
+
+        private static void Answer(Form dialog, object answer)
+        {
+            Action<Form> act = answer as Action<Form>;
+            if (act != null)
+            {
+                act(dialog);
+                return;
+            }
+            Messages.Add(All(dialog).OfType<Label>().Select(l => l.Text).FirstOrDefault());
+            All(dialog).OfType<Button>().First(b => b.Text == (string)answer).PerformClick();
+        }
+    }
+}
