@@ -88,10 +88,10 @@ namespace BriteLin.Tests
         }
 
         /// <summary>Runs the code on the UI thread and waits for its result.</summary>
-        public static T Call<T>(Func<T> code)
+        public static T Call<T>(Func<T> code, params object[] answers)
         {
             T result = default(T);
-            Run(() => { result = code(); });
+            Run(() => { result = code(); }, answers);
             return result;
         }
 
@@ -158,6 +158,68 @@ namespace BriteLin.Tests
             }
             Messages.Add(All(dialog).OfType<Label>().Select(l => l.Text).FirstOrDefault());
             All(dialog).OfType<Button>().First(b => b.Text == (string)answer).PerformClick();
+        }
+    }
+}
+
+namespace BriteLin.Tests
+{
+    /// <summary>The service's stand-in server on port 80, with a fresh copy of its seeded data.</summary>
+    public class Server : IDisposable
+    {
+        private readonly System.Diagnostics.Process _process;
+        public readonly string Data = Path.Combine(Path.GetTempPath(), "britelin-server-" + Guid.NewGuid().ToString("N"));
+
+        public Server()
+        {
+            string exe = Path.Combine(Phone.Repo, "stubs", "server", "bin", "Debug", "net48", "BriteLinServer.exe");
+            _process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\" --port 80 --data \"" + Data + "\"")
+            { UseShellExecute = false, RedirectStandardOutput = true });
+            _process.StandardOutput.ReadLine();
+        }
+
+        public string State(string file) { return File.ReadAllText(Path.Combine(Data, file)); }
+
+        public void Dispose()
+        {
+            _process.Kill();
+            _process.WaitForExit();
+            Directory.Delete(Data, true);
+        }
+
+        /// <summary>Logs in on the phone as a seeded user, as FormFirstStart does.</summary>
+        public static void Login(string user, string password)
+        {
+            ClassConnection.SetAccount(user, password);
+            ClassConnection.gLoginString = "none";
+            Assert.Equal("OK", ClassConnection.GetLoginString());
+        }
+    }
+
+    public static class Forms
+    {
+        public static void Menu(Form form, string text)
+        {
+            Find(form.Menu.MenuItems, text).PerformClick();
+        }
+
+        private static MenuItem Find(Menu.MenuItemCollection items, string text)
+        {
+            foreach (MenuItem item in items)
+            {
+                if (item.Text == text)
+                    return item;
+                MenuItem inner = Find(item.MenuItems, text);
+                if (inner != null)
+                    return inner;
+            }
+            return null;
+        }
+
+        /// <summary>Types into the n-th text box of the form's list.</summary>
+        public static void Type(Form form, int index, string text)
+        {
+            Ui.All(form).OfType<TextBox>().ElementAt(index).Text = text;
         }
     }
 }

@@ -140,7 +140,7 @@ namespace BriteLin.Tests
             ClassConnection.gLoadSMSOption = "1";
             ClassConnection.GetServiziFromXML();
             ClassConnection.GetSMS(false);
-            ClassMessaggio sms = new ClassMessaggio { Sender = "Luca Verdi", Number = "3281112223", SMSText = "Arrivo alle 8", SMSTime = DateTime.Now };
+            ClassMessaggio sms = new ClassMessaggio { Sender = "Luca Verdi", Number = "3281112223", SMSText = "Arrivo alle 8", SMSTime = DateTime.Now, IsSentMsg = "1", Type = "Servizio SMS" };
 
             Assert.Equal("1", ClassConnection.SendMsg(sms, ClassConnection.ElencoServizi[1]));
 

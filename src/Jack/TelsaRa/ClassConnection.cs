@@ -1263,7 +1263,7 @@ namespace BriteLin
                 string ServiceText = DownloadServizi();
                 string ServiceDisp = DownloadServiziDisp();
                 Cursor.Current = Cursors.Default;
-                if (ServiceDisp.Substring(ServiceDisp.Length - 11, 11) == "</BriteLin>\n")
+                if (ServiceDisp.Substring(ServiceDisp.Length - 12, 12) == "</BriteLin>\n")
                 {
                     ReturnText = "Download Completato!";
                 }
@@ -1339,10 +1339,10 @@ namespace BriteLin
 					{
 						Request = Request + "J-X: " + SendHeader + "\r\n";
 					}
-					Request += "Connection: Close\r\nHost: stream.sms-gateway.example\r\n\r\n";
+					Request += "Connection: Close\r\nHost: " + new Uri(_DestinationStreamUrl).Host + "\r\n\r\n";
 					try
 					{
-						TcpClient client = new TcpClient("203.0.113.10", 80);
+						TcpClient client = new TcpClient(new Uri(_DestinationStreamUrl).Host, new Uri(_DestinationStreamUrl).Port);
 						NetworkStream stream = client.GetStream();
 						byte[] RequestBytes = Encoding.UTF8.GetBytes(Request);
 						stream.Write(RequestBytes, 0, RequestBytes.Length);

@@ -1,0 +1,191 @@
+// The jobs that reach the service's servers: login, sync, downloads, address book, services, JMS, SMS with captcha.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using Xunit;
+
+namespace BriteLin.Tests
+{
+    public class ServerJobsTests : IDisposable
+    {
+        private readonly Server _server = new Server();
+
+        public ServerJobsTests()
+        {
+            Phone.Reset();
+            ClassConnection.gMaxLoadMsg = "50";
+        }
+
+        [Fact]
+        public void FirstLoginSavesTheLoginStringOrGivesTheErrorLine()
+        {
+            ClassConnection.SetAccount("mario", "sbagliata");
+            ClassConnection.gLoginString = "none";
+            Assert.Equal("error\tDati di accesso BriteLin non validi\n", ClassConnection.GetLoginString());
+
+            Server.Login("mario", "mario123");
+            string user, password;
+            ClassConnection.GetAccountXML(out user, out password);
+            Assert.Equal("mario", user);
+            Assert.Matches("^[A-Za-z0-9]{24}$", ClassConnection.gLoginString);
+        }
+
+        [Fact]
+        public void SyncMyBriteLinSavesTheThreeFiles()
+        {
+            ClassConnection.SetAccount("mario", "sbagliata");
+            Assert.Equal("Dati utente errati!", ClassConnection.SyncMyBriteLin());
+
+            Server.Login("mario", "mario123");
+            Assert.Equal("Download Completato!", ClassConnection.SyncMyBriteLin());
+            Assert.Contains("Anna Neri", File.ReadAllText(Phone.Config("Abook.xml")));
+            Assert.Contains("Wind mio", File.ReadAllText(Phone.Config("Services.xml")));
+            Assert.Contains("Skebby", File.ReadAllText(Phone.Config("Providers.xml")));
+        }
+
+        [Fact]
+        public void DownloadedAddressBookServicesAndProvidersAreParsed()
+        {
+            Server.Login("mario", "mario123");
+            ClassConnection.DownloadRubrica();
+            ClassConnection.DownloadServizi();
+            ClassConnection.DownloadServiziDisp();
+            Assert.True(ClassConnection.GetRubricaFromXML());
+            Assert.True(ClassConnection.GetServiziFromXML());
+            Assert.True(ClassConnection.GetServiziDispFromXML());
+
+            ClassContattoJack luca = ClassConnection.RubricaJack.Single(c => c != null && c.Name == "Luca Verdi");
+            Assert.Equal("3281112223", luca.Number);
+            Assert.Equal("301", luca.account_id_servizio);
+            Assert.Equal("202", luca.Id);
+            ClassServizio wind = ClassConnection.ElencoServizi.Single(s => s != null && s.Account_name == "Wind mio");
+            Assert.Equal("33", wind.Service_id);
+            Assert.Equal("mariowind", wind.Data1Decode);
+            Assert.Equal("300", ClassConnection.ElencoServizi[0].Account_id);
+            Assert.Equal("Wind", ClassConnection.ElencoServiziDisp[33].Name);
+            Assert.Equal("160", ClassConnection.ElencoServiziDisp[33].Maxlen);
+            Assert.Equal("Mittente", ClassConnection.ElencoServiziDisp[52].P3);
+        }
+
+        [Fact]
+        public void ContactAddedIsSavedOnTheServer()
+        {
+            Server.Login("mario", "mario123");
+            ClassConnection.DownloadRubrica();
+            Ui.Run(() => ClassConnection.AddContattoRubricaJack(new ClassContattoJack { Name = "Paolo", Number = "5550100042" }), "Yes", "OK");
+
+            Assert.Matches("<abook id=\"2[0-9][0-9]\" name=\"Paolo\" number=\"5550100042\"", _server.State("users.xml"));
+            ClassConnection.GetRubricaFromXML();
+            ClassContattoJack paolo = ClassConnection.RubricaJack.Single(c => c != null && c.Name == "Paolo");
+            Assert.True(int.Parse(paolo.Id) > 200);
+            Assert.Equal("1", paolo.AcceptJMS);
+        }
+
+        [Fact]
+        public void ContactIsEditedThenDeletedOnTheServerThroughItsForm()
+        {
+            Server.Login("mario", "mario123");
+            ClassConnection.DownloadRubrica();
+            ClassConnection.GetRubricaFromXML();
+            ClassConnection.contattoJackSelected = Array.FindIndex(ClassConnection.RubricaJack, c => c != null && c.Name == "Luca Verdi");
+
+            Ui.Run(() => new FormContattoJack().ShowDialog(), (Action<Form>)(f => { Forms.Type(f, 0, "Luca Verdi Jr"); Forms.Menu(f, "Indietro"); }), "Yes", "Yes");
+            Assert.Contains("name=\"Luca Verdi Jr\"", _server.State("users.xml"));
+            Assert.Contains("Luca Verdi Jr", File.ReadAllText(Phone.Config("Abook.xml")));
+
+            ClassConnection.GetRubricaFromXML();
+            Ui.Run(() => new FormContattoJack().ShowDialog(), (Action<Form>)(f => Forms.Menu(f, "Elimina contatto")), "Yes", "Yes", "OK");
+            Assert.DoesNotContain("Luca Verdi", _server.State("users.xml"));
+            Assert.DoesNotContain("Luca Verdi", File.ReadAllText(Phone.Config("Abook.xml")));
+        }
+
+        [Fact]
+        public void ServiceAddedIsSavedOnTheServer()
+        {
+            Server.Login("mario", "mario123");
+            ClassConnection.DownloadServizi();
+            ClassServizio skebby = new ClassServizio { Service_id = "52", Account_name = "Skebby lavoro", Data1 = "mr", Data2 = "pw", Data3 = "Mario", Data4 = "" };
+            Ui.Run(() => ClassConnection.AddServizio(skebby), "Yes", "OK");
+
+            Assert.Matches("account_id=\"3[0-9][0-9]\" service_id=\"52\" account_name=\"Skebby lavoro\"", _server.State("users.xml"));
+            ClassConnection.GetServiziFromXML();
+            ClassServizio saved = ClassConnection.ElencoServizi.Single(s => s != null && s.Account_name == "Skebby lavoro");
+            Assert.True(int.Parse(saved.Account_id) > 200);
+            Assert.Equal("Mario", saved.Data3Decode);
+        }
+
+        [Fact]
+        public void ServiceIsEditedThenDeletedOnTheServerThroughItsForm()
+        {
+            Server.Login("mario", "mario123");
+            ClassConnection.DownloadServizi();
+            ClassConnection.DownloadServiziDisp();
+            ClassConnection.GetServiziDispFromXML();
+            ClassConnection.GetServiziFromXML();
+            ClassConnection.servizioSelected = Array.FindIndex(ClassConnection.ElencoServizi, s => s != null && s.Account_name == "Wind mio");
+
+            Ui.Run(() => new FormServizio().ShowDialog(), (Action<Form>)(f => { Forms.Type(f, 0, "Wind casa"); Forms.Menu(f, "Indietro"); }), "Yes", "Yes");
+            Assert.Contains("account_name=\"Wind casa\"", _server.State("users.xml"));
+
+            ClassConnection.GetServiziFromXML();
+            Ui.Run(() => new FormServizio().ShowDialog(), (Action<Form>)(f => Forms.Menu(f, "Elimina servizio")), "Yes", "Yes", "OK");
+            Assert.DoesNotContain("Wind casa", _server.State("users.xml"));
+            Assert.DoesNotContain("Wind casa", File.ReadAllText(Phone.Config("Services.xml")));
+        }
+
+        [Fact]
+        public void JmsSentByOneUserIsDownloadedByTheOther()
+        {
+            Server.Login("mario", "mario123");
+            ClassConnection.GetServiziFromXML();
+            ClassMessaggio jms = new ClassMessaggio { Sender = "Anna Neri", Number = "5550100002", SMSText = "Ciao Anna, ci sei?", SMSTime = DateTime.Now, IsSentMsg = "1", Type = "Servizio JMS" };
+            Assert.StartsWith("1\t", ClassConnection.SendMsg(jms, ClassConnection.ElencoServizi[0]));
+            Assert.Contains("Ciao Anna, ci sei?", File.ReadAllText(Phone.Config("Send.xml")));
+
+            Phone.Reset();
+            ClassConnection.gMaxLoadMsg = "50";
+            Server.Login("anna", "anna123");
+            Assert.Equal("E' stato scaricato 1 nuovo JMS.", ClassConnection.GetNewJMS());
+            Assert.Contains("Ciao Anna, ci sei?", File.ReadAllText(Phone.Config("Messages.xml")));
+            ClassSenderList mario = ClassConnection.SenderListMsg.Single(s => s != null && s.ContactName == "Mario Rossi");
+            Assert.Equal("5550100001", mario.ContactNumber);
+            Assert.Equal("Ciao Anna, ci sei?", mario.LastSMSText);
+            Assert.Equal("Nessun nuovo JMS scaricato!", ClassConnection.GetNewJMS());
+        }
+
+        [Fact]
+        public void ProviderSmsWithCaptchaIsSentOnlyWithTheRightDigits()
+        {
+            Server.Login("mario", "mario123");
+            ClassConnection.DownloadServizi();
+            ClassConnection.GetServiziFromXML();
+            ClassServizio wind = ClassConnection.ElencoServizi.Single(s => s != null && s.Account_name == "Wind mio");
+            ClassMessaggio sms = new ClassMessaggio { Sender = "Luca Verdi", Number = "3281112223", SMSText = "Ci vediamo alle 8", SMSTime = DateTime.Now, IsSentMsg = "1", Type = "Wind mio" };
+
+            Action<Form> right = f => { Forms.Type(f, 0, Digits()); Forms.Menu(f, "OK"); };
+            string result = Ui.Call(() => ClassConnection.SendMsg(sms, wind), right);
+            Assert.StartsWith("1\tMessaggio inviato", result);
+            Assert.Contains("text=\"Ci vediamo alle 8\"", _server.State("sent.xml"));
+            DateTime last; string total, today, month; ClassStatXServizio[] byService;
+            ClassConnection.GetStatisticsXML(out last, out total, out today, out month, out byService);
+            Assert.Equal("1", byService.Single(s => s != null && s.Account_id == wind.Account_id).MsgTotali);
+
+            sms.SMSText = "Non arriva";
+            Action<Form> wrong = f => { Forms.Type(f, 0, "00000"); Forms.Menu(f, "OK"); };
+            Action<Form> cancel = f => Forms.Menu(f, "Annulla");
+            result = Ui.Call(() => ClassConnection.SendMsg(sms, wind), wrong, "OK", cancel);
+            Assert.Equal("0\tInvio non riuscito!\t0", result);
+            Assert.DoesNotContain("Non arriva", _server.State("sent.xml"));
+        }
+
+        public void Dispose() { _server.Dispose(); }
+
+        /// <summary>The digits the open captcha shows (the stand-in's state).</summary>
+        private string Digits()
+        {
+            return Regex.Matches(_server.State("captchas.xml"), "digits=\"([0-9]+)\"").Cast<Match>().Last().Groups[1].Value;
+        }
+    }
+}
