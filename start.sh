@@ -9,4 +9,8 @@ if ! (exec 3<>/dev/tcp/127.0.0.1/80) 2>/dev/null; then
   nohup mono stubs/server/bin/Debug/net48/BriteLinServer.exe --port 80 > server.log 2>&1 &
   sleep 1
 fi
-echo "BriteLin: la form principale non c'e' ancora (issue 6/6)."
+export MONO_IOMAP=all LANG=it_IT.UTF-8 LD_PRELOAD=$PWD/bin/Debug/net48/libiomap.so XENVIRONMENT=$PWD/stubs/screen.Xresources
+if [ -z "${DISPLAY:-}" ]; then
+  exec xvfb-run -a -s "-screen 0 480x640x24" mono bin/Debug/net48/BriteLin.exe
+fi
+exec mono bin/Debug/net48/BriteLin.exe

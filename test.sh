@@ -4,6 +4,6 @@ set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build BriteLin.sln -nologo -v q
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
-export MONO_IOMAP=all LANG=it_IT.UTF-8
+export MONO_IOMAP=all LANG=it_IT.UTF-8 LD_PRELOAD=$PWD/tests/BriteLin.Tests/bin/Debug/net48/libiomap.so XENVIRONMENT=$PWD/stubs/screen.Xresources
 xvfb-run -a -s "-screen 0 480x640x24" \
   mono "$runner" tests/BriteLin.Tests/bin/Debug/net48/BriteLin.Tests.dll -noshadow -parallel none "$@"

@@ -660,7 +660,7 @@ namespace BriteLin {
                             string nomeMulticontatto = "";
                             if (ClassConnection.MultiContacts[split].SearchContact(name_tmp, SensePanelInsertNumber.Text, out nomeMulticontatto)) {
                                 trovato = true;
-                                SenseMessageBoxTryCatch.MessageBox("Il numero inserito esiste già in un multicontatto!\n" + nomeMulticontatto, ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.OK);
+                                SenseMessageBoxTryCatch.MessageBox("Il numero inserito esiste già in un multicontatto!\n" + ClassConnection.MultiContacts[split].name, ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.OK);
                             }
                             split += 1;
                         }
@@ -852,7 +852,7 @@ namespace BriteLin {
                             }
 
                             if (lastSMSText != null & lastSMSText != string.Empty) {
-                                senseItemConvers.SecondaryText = lastSMSText.Replace("&quot;", "\"").Replace("&apos;", "'").Replace("&lt;", "<").Replace("&gt;", ">").Replace("&amp", "&");
+                                senseItemConvers.SecondaryText = lastSMSText.Replace("&quot;", "\"").Replace("&apos;", "'").Replace("&lt;", "<").Replace("&gt;", ">").Replace("&amp;", "&");
                             }
                             else {
                                 senseItemConvers.SecondaryText = "  ";

@@ -572,7 +572,7 @@ namespace BriteLin
                         string strCallText = ClassConnection.SenderListMsg[ContactIndex].ElencoMessaggiJMS[z].SMSText;
                         if ((strCallText != null) & (strCallText != string.Empty))
                         {
-                            strCallText = strCallText.Replace("&quot;", "\"").Replace("&apos;", "'").Replace("&lt;", "<").Replace("&gt;", ">").Replace("&amp", "&");
+                            strCallText = strCallText.Replace("&quot;", "\"").Replace("&apos;", "'").Replace("&lt;", "<").Replace("&gt;", ">").Replace("&amp;", "&");
                         }
                         else
                         {

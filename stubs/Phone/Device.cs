@@ -1,5 +1,5 @@
 // Stand-in for the phone itself: where its state lives (device/ beside the exe), the registry keys a phone has,
-// and the network events (a ring, an incoming SMS) that reach it as files in device/incoming.
+// its shell (application windows fill the screen), and the network events (a ring, an incoming SMS) that reach it as files in device/incoming.
 using System;
 using System.IO;
 using System.Text;
@@ -81,6 +81,23 @@ namespace Microsoft.WindowsMobile
             catch (IOException)
             {
             }
+        }
+
+        [ThreadStatic]
+        private static bool _shell;
+
+        /// <summary>The phone's shell: every application window (one with a menu bar) fills the screen.</summary>
+        internal static void Shell()
+        {
+            if (_shell)
+                return;
+            _shell = true;
+            Application.Idle += delegate
+            {
+                foreach (Form form in Application.OpenForms)
+                    if (form.Menu != null && form.WindowState == FormWindowState.Normal && form.Bounds != Screen.PrimaryScreen.WorkingArea)
+                        form.Bounds = Screen.PrimaryScreen.WorkingArea;
+            };
         }
 
         /// <summary>Runs an event handler on the UI thread, as the phone's notifications do.</summary>

@@ -15,6 +15,7 @@ namespace Microsoft.WindowsCE.Forms
             if (container != null)
                 container.Add(this);
             Microsoft.WindowsMobile.Device.Start();
+            Microsoft.WindowsMobile.Device.Shell();
         }
 
         public event EventHandler EnabledChanged;

@@ -37,6 +37,7 @@ namespace StedySoft.SenseSDK
             DoubleBuffered = true;
             BackColor = Color.White;
             SetStyle(ControlStyles.ResizeRedraw | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint, true);
+            Microsoft.WindowsMobile.Device.Shell();
         }
 
         public int Count { get { return _items.Count; } }

@@ -204,7 +204,7 @@ namespace BriteLin
 
                             if (StrContiene != null && StrContiene != string.Empty)
                             {
-                                senseItemConvers.SecondaryText = StrContiene.Replace("&quot;", "\"").Replace("&apos;", "'").Replace("&lt;", "<").Replace("&gt;", ">").Replace("&amp", "&");
+                                senseItemConvers.SecondaryText = StrContiene.Replace("&quot;", "\"").Replace("&apos;", "'").Replace("&lt;", "<").Replace("&gt;", ">").Replace("&amp;", "&");
                             }
                             else
                             {

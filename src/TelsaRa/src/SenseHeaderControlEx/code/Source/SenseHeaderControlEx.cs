@@ -169,7 +169,7 @@ namespace SenseHeaderControlEx
                     GetManifestResourceStream("TelsaRa.Resources.Embedded." + resource + suffix + ".png"))
             {
                 ImagingFactory.GetImaging().CreateImageFromBuffer(
-                    ((MemoryStream)s).GetBuffer(),
+                    new BinaryReader(s).ReadBytes((int)s.Length),
                     (uint)s.Length,
                     BufferDisposalFlag.None,
                     out img);
