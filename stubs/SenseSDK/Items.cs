@@ -21,10 +21,14 @@ namespace StedySoft.SenseSDK
         public delegate void ClickEventHandler(object Sender);
         public event ClickEventHandler OnClick;
 
-        public string PrimaryText { get; set; }
-        public string SecondaryText { get; set; }
-        public Image Thumbnail { get; set; }
-        public IImage IThumbnail { get; set; }
+        private string _primaryText, _secondaryText;
+        private Image _thumbnail;
+        private IImage _iThumbnail;
+
+        public string PrimaryText { get { return _primaryText; } set { _primaryText = value; Repaint(); } }
+        public string SecondaryText { get { return _secondaryText; } set { _secondaryText = value; Repaint(); } }
+        public Image Thumbnail { get { return _thumbnail; } set { _thumbnail = value; Repaint(); } }
+        public IImage IThumbnail { get { return _iThumbnail; } set { _iThumbnail = value; Repaint(); } }
 
         protected override void OnTap()
         {

@@ -414,7 +414,7 @@ namespace SenseHeaderControlEx
         [EditorBrowsable(EditorBrowsableState.Never)]
         public override string Text
         {
-            get { return null; }
+            get { return string.Empty; }
             set { }
         }
 
