@@ -658,7 +658,7 @@ namespace BriteLin {
                         bool trovato = false;
                         while (split <= ClassConnection.MultiContacts.GetUpperBound(0) & trovato == false) {
                             string nomeMulticontatto = "";
-                            if (ClassConnection.MultiContacts[split].SearchContact(name_tmp, SensePanelInsertNumber.Text, out nomeMulticontatto)) {
+                            if (ClassConnection.MultiContacts[split] != null && ClassConnection.MultiContacts[split].SearchContact(name_tmp, SensePanelInsertNumber.Text, out nomeMulticontatto)) {
                                 trovato = true;
                                 SenseMessageBoxTryCatch.MessageBox("Il numero inserito esiste già in un multicontatto!\n" + ClassConnection.MultiContacts[split].name, ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.OK);
                             }

@@ -274,6 +274,7 @@ namespace StedySoft.SenseSDK
         private readonly ComboBox _combo = new ComboBox();
         private readonly ItemCollection _items;
         private int _selectedIndex = -1;
+        private bool _syncing;
 
         public SensePanelComboItem()
         {
@@ -281,8 +282,10 @@ namespace StedySoft.SenseSDK
             _combo.DropDownStyle = ComboBoxStyle.DropDownList;
             Height = IsVGA ? 80 : 40;
             _combo.GotFocus += TookFocus;
-            _combo.SelectionChangeCommitted += delegate
+            _combo.SelectedIndexChanged += delegate
             {
+                if (_syncing)
+                    return;
                 _selectedIndex = _combo.SelectedIndex;
                 if (OnSelectedIndexChanged != null)
                     OnSelectedIndexChanged(this, _selectedIndex);
@@ -297,7 +300,7 @@ namespace StedySoft.SenseSDK
         public int SelectedIndex
         {
             get { return _selectedIndex; }
-            set { _selectedIndex = value >= 0 && value < _items.Count ? value : -1; _combo.SelectedIndex = _selectedIndex; }
+            set { _selectedIndex = value >= 0 && value < _items.Count ? value : -1; Sync(); }
         }
 
         public object SelectedValue
@@ -326,14 +329,17 @@ namespace StedySoft.SenseSDK
             }
         }
 
+        /// <summary>Shows the items and the selection made from code; only the user's choice raises OnSelectedIndexChanged.</summary>
         internal void Sync()
         {
+            _syncing = true;
             _combo.Items.Clear();
             foreach (Item item in _items)
                 _combo.Items.Add(item);
             if (_selectedIndex >= _items.Count)
                 _selectedIndex = -1;
             _combo.SelectedIndex = _selectedIndex;
+            _syncing = false;
         }
     }
 }

@@ -42,7 +42,7 @@ namespace StedySoft.SenseSDK
 
         public int Count { get { return _items.Count; } }
 
-        public ISenseListItem this[int index] { get { return _items[index]; } }
+        public ISenseListItem this[int index] { get { return index >= 0 && index < _items.Count ? _items[index] : null; } }
 
         public ISenseListItem FocusedItem { get { return _focused; } }
 
@@ -87,7 +87,7 @@ namespace StedySoft.SenseSDK
 
         public void ScrollIntoView(ISenseListItem item)
         {
-            if (!_items.Contains(item))
+            if (item == null || !_items.Contains(item))
                 return;
             Rectangle r = item.ClientRectangle;
             if (r.Top < 0)

@@ -102,6 +102,7 @@ namespace BriteLin.Tests
         public static void Run(Action code, params object[] answers)
         {
             Exception error = null;
+            _answerError = null;
             ManualResetEvent done = new ManualResetEvent(false);
             HashSet<Form> seen = new HashSet<Form>(Open());
             _host.BeginInvoke((Action)(() =>
@@ -112,7 +113,7 @@ namespace BriteLin.Tests
             }));
             int next = 0;
             DateTime deadline = DateTime.Now.AddSeconds(60);
-            while (!done.WaitOne(150))
+            while (!done.WaitOne(150) && _answerError == null)
             {
                 Assert.True(DateTime.Now < deadline, "timed out; dialogs answered: " + next);
                 Form dialog = Open().LastOrDefault(f => f.Modal && f.Visible && !seen.Contains(f));
@@ -125,6 +126,12 @@ namespace BriteLin.Tests
             }
             if (error != null)
                 throw new Exception("the program failed", error);
+            if (_answerError != null)
+            {
+                Exception e = _answerError;
+                _answerError = null;
+                throw new Exception("answering a dialog failed", e);
+            }
             Assert.Equal(answers.Length, next);
         }
 
@@ -148,7 +155,15 @@ namespace BriteLin.Tests
             }
         }
 
+        private static Exception _answerError;
+
         private static void Answer(Form dialog, object answer)
+        {
+            try { Act(dialog, answer); }
+            catch (Exception e) { _answerError = e; }
+        }
+
+        private static void Act(Form dialog, object answer)
         {
             Action<Form> act = answer as Action<Form>;
             if (act != null)
@@ -214,6 +229,64 @@ namespace BriteLin.Tests
                     return inner;
             }
             return null;
+        }
+
+        public static StedySoft.SenseSDK.SenseListControl List(Form form)
+        {
+            return Ui.All(form).OfType<StedySoft.SenseSDK.SenseListControl>().First();
+        }
+
+        /// <summary>The rows of the form's list, as the user sees them now.</summary>
+        public static List<StedySoft.SenseSDK.SensePanelBase> Rows(Form form)
+        {
+            StedySoft.SenseSDK.SenseListControl list = List(form);
+            return Enumerable.Range(0, list.Count).Select(i => (StedySoft.SenseSDK.SensePanelBase)list[i]).ToList();
+        }
+
+        public static string Text(object row)
+        {
+            foreach (string name in new[] { "PrimaryText", "Text", "LabelText" })
+            {
+                System.Reflection.PropertyInfo p = row.GetType().GetProperty(name);
+                if (p != null && p.PropertyType == typeof(string))
+                    return (string)p.GetValue(row, null);
+            }
+            return null;
+        }
+
+        /// <summary>A tap on a row, as the list passes it on: down and up with the row in place.</summary>
+        public static void Tap(StedySoft.SenseSDK.SensePanelBase row)
+        {
+            bool cancelScroll = false;
+            row.OnMouseDown(1, 1, ref cancelScroll);
+            row.OnMouseUp(1, 1);
+        }
+
+        public static void Tap(Form form, string text)
+        {
+            Tap(Rows(form).First(r => (Text(r) ?? "").StartsWith(text)));
+        }
+
+        /// <summary>The user picks an entry of the n-th drop-down of the form.</summary>
+        public static void Choose(Form form, int index, string text)
+        {
+            ComboBox combo = Ui.All(form).OfType<ComboBox>().ElementAt(index);
+            combo.SelectedIndex = combo.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf(text);
+        }
+
+        /// <summary>A tap on a message that opens its pop-up menu, then the menu item the user picks.</summary>
+        public static void Popup(Form form, StedySoft.SenseSDK.SensePanelBase row, string menuField, string item)
+        {
+            System.Windows.Forms.Timer close = new System.Windows.Forms.Timer { Interval = 300 };
+            close.Tick += delegate
+            {
+                close.Stop();
+                System.Diagnostics.Process.Start("xdotool", "mousemove 479 0 click 1").WaitForExit();
+            };
+            close.Start();
+            Tap(row);
+            ContextMenu menu = (ContextMenu)form.GetType().GetField(menuField, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+            Find(menu.MenuItems, item).PerformClick();
         }
 
         /// <summary>Types into the n-th text box of the form's list.</summary>

@@ -1,0 +1,187 @@
+// The jobs done through the forms: conversation, forward, delete, new message, multicontacts, settings hub.
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using SensePanelItemEx;
+using Xunit;
+
+namespace BriteLin.Tests
+{
+    public class FormsTests : IDisposable
+    {
+        private readonly Server _server = new Server();
+
+        public FormsTests()
+        {
+            Phone.Reset();
+            ClassConnection.gMaxLoadMsg = "50";
+            Server.Login("mario", "mario123");
+            ClassConnection.DownloadRubrica();
+            ClassConnection.DownloadServizi();
+            ClassConnection.DownloadServiziDisp();
+            ClassConnection.GetRubricaFromXML();
+            ClassConnection.GetFirmaXML();
+            Phone.Write(Phone.Config("Messages.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Messages>\n" +
+                "<sms time=\"2026-12-01 10:00:00\" sender=\"Anna Neri\" number=\"5550100002\" sms=\"Ciao Mario\" New=\"1\" />\n" +
+                "<sms time=\"2026-12-01 11:00:00\" sender=\"Anna Neri\" number=\"5550100002\" sms=\"Guarda www.example.org\" New=\"1\" />\n</Messages>\n");
+            ClassConnection.LoadMessaggi();
+            ClassConnection.contactSelected = Array.FindIndex(ClassConnection.SenderListMsg, s => s != null && s.ContactName == "Anna Neri");
+        }
+
+        public void Dispose() { _server.Dispose(); }
+
+        private static HTCContactsStyle3 Bubble(Form form, string text)
+        {
+            return Forms.Rows(form).OfType<HTCContactsStyle3>().First(b => b.SecondaryText == text);
+        }
+
+        [Fact]
+        public void ReplyInConversationThroughChosenService()
+        {
+            string[] bubbles = null;
+            Action<Form> reply = f =>
+            {
+                Forms.Choose(f, 0, "Servizio JMS");
+                Forms.Type(f, 0, "Ti rispondo subito");
+                Forms.Menu(f, "Invia");
+                bubbles = Forms.Rows(f).OfType<HTCContactsStyle3>().Select(b => b.SecondaryText).ToArray();
+                Forms.Menu(f, "Indietro");
+            };
+            Ui.Run(() => new FormConversazione().ShowDialog(), reply, "Yes", "OK");
+
+            Assert.Equal(new[] { "Ciao Mario", "Guarda www.example.org", "Ti rispondo subito" }, bubbles);
+            Assert.Contains("sms=\"Ti rispondo subito\"", File.ReadAllText(Phone.Config("Send.xml")));
+            Assert.Contains("text=\"Ti rispondo subito\"", _server.State("users.xml"));
+            Assert.True(ClassGlobalClass.RefreshMessaggi);
+        }
+
+        [Fact]
+        public void MessageMarkedIsDeletedOnClosing()
+        {
+            Action<Form> mark = f =>
+            {
+                Forms.Popup(f, Bubble(f, "Ciao Mario"), "RightMenu", "Elimina Messaggio");
+                Forms.Menu(f, "Indietro");
+            };
+            Ui.Run(() => new FormConversazione().ShowDialog(), mark, "Yes");
+
+            string received = File.ReadAllText(Phone.Config("Messages.xml"));
+            Assert.DoesNotContain("Ciao Mario", received);
+            Assert.Contains("Guarda www.example.org", received);
+        }
+
+        [Fact]
+        public void MessageIsForwardedIntoANewMessage()
+        {
+            string composed = null;
+            Action<Form> forward = f =>
+            {
+                Forms.Popup(f, Bubble(f, "Guarda www.example.org"), "RightMenu", "Inoltra");
+                Forms.Menu(f, "Indietro");
+            };
+            Action<Form> newMessage = f =>
+            {
+                composed = Ui.All(f).OfType<TextBox>().Last().Text;
+                Forms.Menu(f, "Indietro");
+            };
+            Ui.Run(() => new FormConversazione().ShowDialog(), forward, newMessage, "Yes");
+            Assert.StartsWith("Guarda www.example.org", composed);
+        }
+
+        [Fact]
+        public void NewMessageGoesToRecipientsChosenThroughFormSelectDest()
+        {
+            ClassConnection.SaveMultiContact(0, "Paolo", "none",
+                new System.Collections.ArrayList { "Paolo ufficio§5550100042§0" }, new System.Collections.ArrayList { "300§Paolo ufficio§5550100042" });
+            ClassConnection.multiContactsLoaded = false;
+            Action<Form> compose = f =>
+            {
+                Ui.All(f).OfType<Button>().First(b => b.Text == "Aggiungi Destinatario").PerformClick();
+                Ui.All(f).OfType<Button>().First(b => b.Text == "Aggiungi Destinatario").PerformClick();
+                Forms.Choose(f, 0, "Servizio JMS");
+                Forms.Type(f, 0, "Riunione alle 9");
+                Forms.Menu(f, "Invia");
+            };
+            Action<Form> fromAddressBook = f => Forms.Tap(f, "Dalla Rubrica di BriteLin");
+            Action<Form> anna = f => Forms.Tap(f, "Anna Neri");
+            Action<Form> fromMulticontact = f => Forms.Tap(f, "Da un Multicontatto");
+            Action<Form> paolo = f => Forms.Tap(Forms.Rows(f).OfType<StedySoft.SenseSDK.SensePanelMoreItem>()
+                .Single(m => m.PrimaryText == "Paolo").Children.OfType<StedySoft.SenseSDK.SensePanelItem>().Single(c => c.PrimaryText == "Paolo ufficio"));
+
+            Ui.Run(() => new FormNewMessage().ShowDialog(), compose, fromAddressBook, anna, fromMulticontact, paolo, "Yes", "OK");
+
+            string server = _server.State("users.xml");
+            Assert.Contains("text=\"Riunione alle 9\"", server.Substring(server.IndexOf("name=\"anna\"")));
+            Assert.Contains("text=\"Riunione alle 9\"", server.Substring(server.IndexOf("name=\"melvedex\"")));
+        }
+
+        [Fact]
+        public void MulticontactIsCreatedEditedAndDeletedThroughItsForms()
+        {
+            Action<Form> create = f =>
+            {
+                Forms.Type(f, 0, "Mario");
+                Forms.Tap(f, "Associa un nuovo contatto..");
+                Forms.Type(f, 0, "Mario lavoro");
+                Forms.Type(f, 1, "5550100009");
+                Forms.Menu(f, "Salva contatto personalizzato");
+                Forms.Tap(f, "Gestisci servizi di risposta..");
+                Forms.Choose(f, 0, "Mario lavoro");
+                Forms.Menu(f, "Indietro");
+                Forms.Menu(f, "Salva");
+            };
+            Action<Form> rename = f => { Forms.Type(f, 0, "Mario R."); Forms.Menu(f, "Salva"); };
+            Action<Form> delete = f => Forms.Menu(f, "Elimina il Multicontatto");
+            string[] names = null;
+            Action<Form> multicontacts = f =>
+            {
+                Forms.Tap(f, "Nuovo Multicontatto");
+                Forms.Tap(f, "Mario");
+                Assert.Contains("Mario R.", File.ReadAllText(Phone.Config("MultiUsers.xml")));
+                Forms.Tap(f, "Mario R.");
+                names = Forms.Rows(f).Select(Forms.Text).ToArray();
+                Forms.Menu(f, "Indietro");
+            };
+
+            Ui.Run(() => new FormMultiContacts().ShowDialog(), multicontacts, create, "Yes", "OK", rename, "Yes", "OK", delete, "Yes", "OK");
+
+            Assert.Equal(new[] { "Nuovo Multicontatto" }, names);
+            Assert.DoesNotContain("Mario", File.ReadAllText(Phone.Config("MultiUsers.xml")));
+        }
+
+        [Fact]
+        public void ContactIsAssociatedToAMulticontactFromItsConversation()
+        {
+            ClassConnection.SaveMultiContact(0, "Anna", "none",
+                new System.Collections.ArrayList { "Anna casa§3330000001§0" }, new System.Collections.ArrayList { "1000§Anna casa§3330000001" });
+            ClassConnection.multiContactsLoaded = false;
+            Action<Form> associate = f => { Forms.Menu(f, "Associa a Multicontatto"); Forms.Menu(f, "Indietro"); };
+            Action<Form> toAnna = f => Forms.Tap(f, "Anna");
+
+            Ui.Run(() => new FormConversazione().ShowDialog(), associate, toAnna, "Yes", "No", "OK");
+
+            ClassConnection.GetMultiContactsFromXML();
+            ClassMulticontatto anna = ClassConnection.MultiContacts.Single(m => m != null && m.name == "Anna");
+            Assert.Equal(2, anna.CountContacts);
+            Assert.Contains(anna.Contacts, c => c != null && c.phone == "5550100002");
+        }
+
+        [Fact]
+        public void SettingsHubOpensEachOfItsDialogs()
+        {
+            string[] opened = { "FormImpoAccount", "FormImpoRubrica", "FormImpoServizi", "FormMultiContacts", "FormGestioneFirma" };
+            Action<Form> hub = f =>
+            {
+                foreach (string menu in new[] { "Generali", "Rubrica", "Servizi", "Gest. Contatti", "Firma" })
+                    Forms.Menu(f, menu);
+                Forms.Menu(f, "Indietro");
+            };
+            Ui.Run(() => new FormImpostazioni().ShowDialog(), new object[] { hub }.Concat(opened.Select(name => (object)(Action<Form>)(d =>
+            {
+                Assert.Equal(name, d.GetType().Name);
+                Forms.Menu(d, "Indietro");
+            }))).ToArray());
+        }
+    }
+}
