@@ -89,6 +89,7 @@ namespace BriteLin
             this.Name = "FormMain";
             this.Load += new System.EventHandler(this.FormMain_Load);
             this.Activated += new System.EventHandler(this.FormMain_Activated);
+            this.Closed += new System.EventHandler(this.FormMain_Closed);
             this.ResumeLayout(false);
         }
         #endregion
@@ -138,6 +139,15 @@ namespace BriteLin
             {
                 SMSInterceptor = new MessageInterceptor();
                 SMSInterceptor.MessageReceived += new MessageInterceptorEventHandler(SMSInterceptor_MessageReceived);
+            }
+        }
+
+        private void FormMain_Closed(object sender, EventArgs e)
+        {
+            ClassConnection._PhoneIncomingCall.Changed -= new ChangeEventHandler(PhoneIncomingCall_Changed);
+            if (SMSInterceptor != null)
+            {
+                SMSInterceptor.Dispose();
             }
         }
 
@@ -316,7 +326,8 @@ namespace BriteLin
         {
             WinCE.Dialogs.ShowDialog(Dialogo, this);
             Dialogo.Dispose();
-            AggiornaElenco();
+            FormMain_Activated(this, EventArgs.Empty); // di ritorno all'elenco
+
         }
 
         private void menuNuovoMessaggio_Click(object sender, EventArgs e)

@@ -50,7 +50,6 @@ namespace Microsoft.WindowsMobile
                 using (RegistryKey k = Registry.CurrentUser.CreateSubKey(@"System\State\Phone"))
                     if (k.GetValue("Missed Call Count") == null)
                         k.SetValue("Missed Call Count", 0);
-                Directory.CreateDirectory(PathOf(Path.Combine("incoming", "sms")));
                 _watch = new System.Threading.Timer(Poll, null, 500, 500);
             }
         }
@@ -59,6 +58,7 @@ namespace Microsoft.WindowsMobile
         {
             try
             {
+                Directory.CreateDirectory(PathOf(Path.Combine("incoming", "sms")));
                 string call = PathOf(Path.Combine("incoming", "call"));
                 if (File.Exists(call))
                 {

@@ -116,7 +116,7 @@ namespace BriteLin.Tests
             while (!done.WaitOne(150) && _answerError == null)
             {
                 Assert.True(DateTime.Now < deadline, "timed out; dialogs answered: " + next);
-                Form dialog = Open().LastOrDefault(f => f.Modal && f.Visible && !seen.Contains(f));
+                Form dialog = Open().LastOrDefault(f => f.Modal && f.Visible && !seen.Contains(f) && f.Name != "SenseAboutBox");
                 if (dialog == null)
                     continue;
                 seen.Add(dialog);
@@ -287,6 +287,20 @@ namespace BriteLin.Tests
             Tap(row);
             ContextMenu menu = (ContextMenu)form.GetType().GetField(menuField, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
             Find(menu.MenuItems, item).PerformClick();
+        }
+
+        /// <summary>Once the condition holds (checked on the UI thread while the form runs), does the rest.</summary>
+        public static void When(Func<bool> condition, Action then)
+        {
+            System.Windows.Forms.Timer wait = new System.Windows.Forms.Timer { Interval = 200 };
+            wait.Tick += delegate
+            {
+                if (!condition())
+                    return;
+                wait.Stop();
+                then();
+            };
+            wait.Start();
         }
 
         /// <summary>Types into the n-th text box of the form's list.</summary>
