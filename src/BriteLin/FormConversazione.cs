@@ -1889,6 +1889,8 @@ namespace BriteLin
 
             int MsgIndex = ClassConnection.SenderListMsg[ContactIndex].AddMessage(MsgType, "1", MsgSend.IsSMSMessage, "", MsgSend.MessageID);
             ClassConnection.SortSenderListMsg();
+            ClassConnection.GetPosContactSelected(MsgSend.Sender);
+            ContactIndex = ClassConnection.contactSelected;
 
             senseList.RemoveItem(senseDividerStatusBar);
             senseList.RemoveItem(senseComboServizi);

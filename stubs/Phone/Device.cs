@@ -30,7 +30,7 @@ namespace Microsoft.WindowsMobile
         internal static void Log(string name, string line)
         {
             lock (_lock)
-                File.AppendAllText(PathOf(name), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\t" + line + "\n", Encoding.UTF8);
+                File.AppendAllText(PathOf(name), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\t" + line + "\n", new UTF8Encoding(false));
         }
 
         /// <summary>Creates the registry keys a phone has, and starts watching device/incoming.</summary>

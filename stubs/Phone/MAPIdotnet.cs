@@ -161,10 +161,11 @@ namespace MAPIdotnet
 
     internal class SmsContact : IMAPIContact
     {
-        internal SmsContact(string number, string name)
+        /// <summary>A sender's address carries the name the phone shows ("Name" &lt;number&gt;); a recipient's is the number.</summary>
+        internal SmsContact(string number, string name, bool recipient)
         {
             Name = string.IsNullOrEmpty(name) ? (ContactCollection.NameOf(number) ?? number) : name;
-            FullAddress = Name == number ? number : "\"" + Name + "\" <" + number + ">";
+            FullAddress = Name == number || recipient ? number : "\"" + Name + "\" <" + number + ">";
         }
 
         public string Name { get; private set; }
@@ -173,7 +174,7 @@ namespace MAPIdotnet
 
     internal class SmsMessageItem : IMAPIMessage
     {
-        private readonly IMAPIContact _other;
+        private readonly string[] _fields;
         private readonly bool _sent;
 
         internal SmsMessageItem(string[] f, bool sent)
@@ -181,7 +182,7 @@ namespace MAPIdotnet
             MessageID = new SmsMessageID(f[0]);
             LocalDeliveryTime = DateTime.ParseExact(f[1], "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             Flags = f[2] == "1" ? EMessageFlags.MSGFLAG_UNREAD : EMessageFlags.MSGFLAG_READ;
-            _other = new SmsContact(f[3], f[4]);
+            _fields = f;
             Subject = f[5];
             _sent = sent;
         }
@@ -192,8 +193,8 @@ namespace MAPIdotnet
         public DateTime LocalDeliveryTime { get; private set; }
         public EMessageFlags Flags { get; private set; }
         public EMessageStatus Status { get { return EMessageStatus.MSGSTATUS_RECTYPE_SMS; } }
-        public IMAPIContact Sender { get { return _sent ? new SmsContact("", "Me") : _other; } }
-        public IMAPIContact[] Recipients { get { return new[] { _sent ? _other : new SmsContact("", "Me") }; } }
+        public IMAPIContact Sender { get { return _sent ? new SmsContact("", "Me", false) : new SmsContact(_fields[3], _fields[4], false); } }
+        public IMAPIContact[] Recipients { get { return new IMAPIContact[] { _sent ? new SmsContact(_fields[3], _fields[4], true) : new SmsContact("", "Me", true) }; } }
         public void Dispose() { }
     }
 }

@@ -37,6 +37,10 @@ namespace StedySoft.SenseSDK
 
     public class SenseButtonControl : Button
     {
+        public SenseButtonControl()
+        {
+            Height = DrawingCE.Resolution.ScreenIsVGA ? 150 : 75;
+        }
     }
 
     public class ITranslucentForm : Form
@@ -51,6 +55,17 @@ namespace StedySoft.SenseSDK
         {
             BackColor = Color.FromArgb(20, 20, 20);
             DoubleBuffered = true;
+        }
+
+        /// <summary>On the phone a maximized translucent form covers the whole screen.</summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            if (WindowState == FormWindowState.Maximized)
+            {
+                WindowState = FormWindowState.Normal;
+                Bounds = Screen.PrimaryScreen.Bounds;
+            }
         }
 
         protected override void OnPaint(PaintEventArgs e)

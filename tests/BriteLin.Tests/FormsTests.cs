@@ -72,6 +72,29 @@ namespace BriteLin.Tests
         }
 
         [Fact]
+        public void MessageMarkedAfterAReplyIsDeletedFromItsOwnConversation()
+        {
+            Phone.Write(Phone.Config("Messages.xml"), File.ReadAllText(Phone.Config("Messages.xml")).Replace("</Messages>",
+                "<sms time=\"2026-12-02 10:00:00\" sender=\"Paolo\" number=\"5550100042\" sms=\"Dopo\" New=\"1\" />\n</Messages>"));
+            ClassConnection.LoadMessaggi();
+            ClassConnection.contactSelected = Array.FindIndex(ClassConnection.SenderListMsg, s => s != null && s.ContactName == "Anna Neri");
+            Action<Form> replyThenDelete = f =>
+            {
+                Forms.Choose(f, 0, "Servizio JMS");
+                Forms.Type(f, 0, "Risposta sbagliata");
+                Forms.Menu(f, "Invia");
+                Forms.Popup(f, Bubble(f, "Risposta sbagliata"), "RightMenu", "Elimina Messaggio");
+                Forms.Menu(f, "Indietro");
+            };
+            Ui.Run(() => new FormConversazione().ShowDialog(), replyThenDelete, "Yes", "OK", "Yes");
+
+            Assert.DoesNotContain("Risposta sbagliata", File.ReadAllText(Phone.Config("Send.xml")));
+            string received = File.ReadAllText(Phone.Config("Messages.xml"));
+            Assert.Contains("Dopo", received);
+            Assert.Contains("Guarda www.example.org", received);
+        }
+
+        [Fact]
         public void MessageIsForwardedIntoANewMessage()
         {
             string composed = null;

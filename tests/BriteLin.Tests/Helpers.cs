@@ -52,6 +52,9 @@ namespace BriteLin.Tests
             ClassConnection.RubricaJack = new ClassContattoJack[1];
             ClassConnection.ElencoServizi = new ClassServizio[100];
             ClassConnection.ElencoServiziDisp = new ClassServizioDisp[5000];
+            foreach (System.Reflection.PropertyInfo setting in typeof(ClassConnection).GetProperties(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public))
+                if (setting.Name.StartsWith("g") && setting.PropertyType == typeof(string) && setting.CanWrite)
+                    setting.SetValue(null, null, null);
             string user, password;
             ClassConnection.GetAccountXML(out user, out password);
         }
