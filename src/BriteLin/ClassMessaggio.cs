@@ -12,7 +12,6 @@ namespace BriteLin
         private string m_isSentMsg;
         private string m_type;
         private bool m_isSMSMessage;
-        private string m_smsUnread;
         private IMAPIMessageID m_messageID;
         private bool m_isSignForDelete;
 
@@ -23,7 +22,6 @@ namespace BriteLin
         public string IsSentMsg { get { return m_isSentMsg; } set { m_isSentMsg = value; } }
         public string Type { get { return m_type; } set { m_type = value; } }
         public bool IsSMSMessage { get { return m_isSMSMessage; } set { m_isSMSMessage = value; } }
-        public string SMSUnread { get { return m_smsUnread; } set { m_smsUnread = value; } }
         public IMAPIMessageID MessageID { get { return m_messageID; } set { m_messageID = value; } }
         public bool IsSignForDelete { get { return m_isSignForDelete; } set { m_isSignForDelete = value; } }
     }

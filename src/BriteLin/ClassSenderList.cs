@@ -47,7 +47,6 @@ namespace BriteLin
             Messaggio.Type = Type;
             Messaggio.IsSentMsg = IsSentMsg;
             Messaggio.IsSMSMessage = IsSMSMessage;
-            Messaggio.SMSUnread = SMSUnread;
             Messaggio.MessageID = MessageID;
 
             Array.Resize(ref ElencoMessaggiJMS, ElencoMessaggiJMS.Length + 1);

@@ -8,9 +8,7 @@ namespace Microsoft.Drawing
     public enum BufferDisposalFlag
     {
         None = 0,
-        BufferDisposalFlagNone = 0,
-        GlobalFree = 1,
-        LocalFree = 2
+        BufferDisposalFlagNone = 0
     }
 
     public interface IImage

@@ -13,9 +13,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook
     public enum ContactProperty
     {
         AllPhone,
-        MobileTelephoneNumber,
-        BusinessTelephoneNumber,
-        HomeTelephoneNumber
+        BusinessTelephoneNumber
     }
 
     public class ItemId

@@ -229,7 +229,6 @@ namespace StedySoft.SenseSDK
 
         protected override Control Editor { get { return _textBox; } }
 
-        public TextBox TextBox { get { return _textBox; } }
         public string Text { get { return _textBox.Text; } set { _textBox.Text = value; } }
         public int TextLength { get { return _textBox.TextLength; } }
         public int SelectionStart { get { return _textBox.SelectionStart; } set { _textBox.SelectionStart = value; } }
@@ -294,7 +293,6 @@ namespace StedySoft.SenseSDK
 
         protected override Control Editor { get { return _combo; } }
 
-        public ComboBox ComboBox { get { return _combo; } }
         public ItemCollection Items { get { return _items; } }
 
         public int SelectedIndex
