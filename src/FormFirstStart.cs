@@ -10,6 +10,7 @@ using Microsoft.WindowsMobile.PocketOutlook.MessageInterception;
 using Microsoft.WindowsMobile.Status;
 using System.IO;
 using Microsoft.Win32;
+using WMPLib;
 using SensePanelItemEx;
 using System.Reflection;
 using StedySoft.SenseSDK;

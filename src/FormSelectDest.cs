@@ -100,8 +100,6 @@ namespace BriteLin
         private void ApriSelezione(Form Selezione)
         {
             ClassGlobalClass.FeedbackTattile();
-            ClassGlobalClass.NewDestName = string.Empty;
-            ClassGlobalClass.NewDestNumber = string.Empty;
             WinCE.Dialogs.ShowDialog(Selezione, this);
             Selezione.Dispose();
             if (ClassGlobalClass.NewDestName != string.Empty & ClassGlobalClass.NewDestNumber != string.Empty)
@@ -112,8 +110,6 @@ namespace BriteLin
 
         private void menuIndietro_Click(object sender, EventArgs e)
         {
-            ClassGlobalClass.NewDestName = string.Empty;
-            ClassGlobalClass.NewDestNumber = string.Empty;
             this.Close();
         }
 

@@ -61,6 +61,14 @@ namespace BriteLin
             ElencoMessaggiJMS = ElencoMessaggiJMS.Where(m => m != null).ToArray();
             Array.Sort(ElencoMessaggiJMS, new CompareMessaggio());
             m_countInArray = ElencoMessaggiJMS.Length;
+            if (m_countInArray > 0)
+            {
+                ClassMessaggio Ultimo = ElencoMessaggiJMS[m_countInArray - 1];
+                m_lastsender = Ultimo.Sender;
+                m_lastNumber = Ultimo.Number;
+                m_lastSMSText = Ultimo.SMSText;
+                m_lastSMSTime = Ultimo.SMSTime;
+            }
         }
 
         /// <summary>Elimina i messaggi selezionati dai file, dal telefono e dall'elenco</summary>
@@ -108,15 +116,7 @@ namespace BriteLin
             }
             m_countMsg -= ElencoMessaggiJMS.Length - Rimasti.Count;
             ElencoMessaggiJMS = Rimasti.ToArray();
-            m_countInArray = ElencoMessaggiJMS.Length;
-            if (m_countInArray > 0)
-            {
-                ClassMessaggio Ultimo = ElencoMessaggiJMS[m_countInArray - 1];
-                m_lastsender = Ultimo.Sender;
-                m_lastNumber = Ultimo.Number;
-                m_lastSMSText = Ultimo.SMSText;
-                m_lastSMSTime = Ultimo.SMSTime;
-            }
+            SortElencoMessaggi();
             ClassGlobalClass.RefreshMessaggi = true;
         }
 

@@ -307,6 +307,8 @@ namespace BriteLin
         {
             if (ThereIsMsgToDelete == true)
             {
+                ClassConnection.GetPosContactSelected(ContactSender);
+                ContactIndex = ClassConnection.contactSelected;
                 if (SenseMessageBoxTryCatch.MessageBox("Eliminare i messaggi selezionati?", ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.YesNo) == DialogResult.Yes)
                 {
                     senseList.Clear();
@@ -791,6 +793,8 @@ namespace BriteLin
                     ClassGlobalClass.FeedbackTattile();
 
                     RightClickItem = sender as HTCContactsStyle3;
+                    ClassConnection.GetPosContactSelected(ContactSender);
+                    ContactIndex = ClassConnection.contactSelected;
 
                     Point MenuPoint = new Point();
 
@@ -892,6 +896,10 @@ namespace BriteLin
                     if (substrings.Count() == 2)
                     {
                         senseComboServizi.SelectedText = substrings[1].Trim();
+                        if (senseComboServizi.SelectedIndex > -1)
+                        {
+                            senseComboServizi_OnSelectedIndexChanged(senseComboServizi, senseComboServizi.SelectedIndex);
+                        }
                     }
                     senseList.ScrollIntoView(senseMessage);
                 }

@@ -135,11 +135,8 @@ namespace BriteLin
             SenseSplashAbout.Close();
 
             ClassConnection._PhoneIncomingCall.Changed += new ChangeEventHandler(PhoneIncomingCall_Changed);
-            if (ClassConnection.gCheckNewSMSOption == "1")
-            {
-                SMSInterceptor = new MessageInterceptor();
-                SMSInterceptor.MessageReceived += new MessageInterceptorEventHandler(SMSInterceptor_MessageReceived);
-            }
+            SMSInterceptor = new MessageInterceptor();
+            SMSInterceptor.MessageReceived += new MessageInterceptorEventHandler(SMSInterceptor_MessageReceived);
         }
 
         private void FormMain_Closed(object sender, EventArgs e)
@@ -264,13 +261,6 @@ namespace BriteLin
                 senseList.AddItem(senseItemConvers);
             }
             MyOutlook.Dispose();
-            if (senseList.Count == 0)
-            {
-                SensePanelItem Vuoto = new SensePanelItem();
-                Vuoto.PrimaryText = "Nessun messaggio";
-                Vuoto.SecondaryText = "Menu > Scarica JMS, oppure scrivi un Nuovo Messaggio";
-                senseList.AddItem(Vuoto);
-            }
         }
 
         private void senseItemConvers_OnClick(object sender)
@@ -315,6 +305,10 @@ namespace BriteLin
 
         private void SMSInterceptor_MessageReceived(object sender, MessageInterceptorEventArgs e)
         {
+            if (ClassConnection.gCheckNewSMSOption != "1")
+            {
+                return;
+            }
             ClassConnection.GetSMS(true);
             ClassGlobalClass.RefreshMessaggi = true;
             AggiornaElenco();

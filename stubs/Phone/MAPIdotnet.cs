@@ -110,7 +110,7 @@ namespace MAPIdotnet
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(FileOf(folder)));
                 string id = folder + DateTime.Now.Ticks;
-                File.AppendAllText(FileOf(folder), string.Join("\t", new[] { id, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), unread ? "1" : "0", number, name, text.Replace("\t", " ") }) + "\n", new UTF8Encoding(false));
+                File.AppendAllText(FileOf(folder), string.Join("\t", new[] { id, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), unread ? "1" : "0", number, name, text.Replace("\t", " ") }) + "\n", new UTF8Encoding(false));
             }
         }
     }
@@ -180,7 +180,7 @@ namespace MAPIdotnet
         internal SmsMessageItem(string[] f, bool sent)
         {
             MessageID = new SmsMessageID(f[0]);
-            LocalDeliveryTime = DateTime.ParseExact(f[1], "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+            LocalDeliveryTime = DateTime.ParseExact(f[1], new[] { "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd HH:mm:ss.fff" }, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
             Flags = f[2] == "1" ? EMessageFlags.MSGFLAG_UNREAD : EMessageFlags.MSGFLAG_READ;
             _fields = f;
             Subject = f[5];

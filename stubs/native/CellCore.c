@@ -13,8 +13,4 @@ int ConnMgrEstablishConnectionSync(void *info, void **handle, unsigned int timeo
     return 0;
 }
 
-int ConnMgrEstablishConnection(void *info, void **handle) { *handle = (void *)1; return 0; }
-
 int ConnMgrReleaseConnection(void *handle, int cache) { return 0; }
-
-int ConnMgrConnectionStatus(void *handle, int *status) { *status = CONNMGR_STATUS_CONNECTED; return 0; }

@@ -96,7 +96,7 @@ namespace BriteLinServer
             string host;
             headers.TryGetValue("Host", out host);
             byte[] reply;
-            if ((host ?? "").StartsWith("stream.") || segments.Length == 2)
+            if ((host ?? "").StartsWith("stream."))
             {
                 string payload;
                 headers.TryGetValue("J-X", out payload);

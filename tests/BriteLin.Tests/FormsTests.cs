@@ -1,4 +1,5 @@
-// The jobs done through the forms: conversation, forward, delete, new message, multicontacts, settings hub.
+// The jobs done through the forms: conversation (reply, resend, call, delete, forward), new message, multicontacts,
+// signature and statistics.
 using System;
 using System.IO;
 using System.Linq;
@@ -56,19 +57,64 @@ namespace BriteLin.Tests
             Assert.True(ClassGlobalClass.RefreshMessaggi);
         }
 
-        [Fact]
-        public void MessageMarkedIsDeletedOnClosing()
+        /// <summary>Luca's conversation: a JMS, and the phone's SMS when they are loaded.</summary>
+        private static void Luca()
         {
+            ClassConnection.gLoadSMSOption = "1";
+            Phone.Write(Phone.Config("Messages.xml"), File.ReadAllText(Phone.Config("Messages.xml")).Replace("</Messages>",
+                "<sms time=\"2026-12-09 21:00:00\" sender=\"Luca Verdi\" number=\"3281112223\" sms=\"JMS da Luca\" New=\"1\" />\n</Messages>"));
+            ClassConnection.LoadMessaggi();
+            ClassConnection.contactSelected = Array.FindIndex(ClassConnection.SenderListMsg, s => s != null && s.ContactName == "Luca Verdi");
+        }
+
+        [Fact]
+        public void MessagesMarkedAreDeletedOnClosingOrKeptWhenNotConfirmed()
+        {
+            Luca();
             Action<Form> mark = f =>
             {
-                Forms.Popup(f, Bubble(f, "Ciao Mario"), "RightMenu", "Elimina Messaggio");
+                Forms.Popup(f, Bubble(f, "Chiamami quando puoi"), "RightMenu", "Elimina Messaggio");
+                Forms.Popup(f, Bubble(f, "JMS da Luca"), "RightMenu", "Elimina Messaggio");
                 Forms.Menu(f, "Indietro");
             };
-            Ui.Run(() => new FormConversazione().ShowDialog(), mark, "Yes");
+            Ui.Run(() => new FormConversazione().ShowDialog(), mark, "No");
+            Assert.Contains("Chiamami", File.ReadAllText(Phone.Device("sms/inbox.txt")));
+            Assert.Contains("JMS da Luca", File.ReadAllText(Phone.Config("Messages.xml")));
 
+            Ui.Run(() => new FormConversazione().ShowDialog(), mark, "Yes");
+            string inbox = File.ReadAllText(Phone.Device("sms/inbox.txt"));
+            Assert.DoesNotContain("Chiamami", inbox);
+            Assert.Contains("Hai ricevuto", inbox);
             string received = File.ReadAllText(Phone.Config("Messages.xml"));
-            Assert.DoesNotContain("Ciao Mario", received);
-            Assert.Contains("Guarda www.example.org", received);
+            Assert.DoesNotContain("JMS da Luca", received);
+            Assert.Contains("Ciao Mario", received);
+        }
+
+        [Fact]
+        public void CallOnAMessageDialsItsNumber()
+        {
+            Action<Form> call = f => { Forms.Popup(f, Bubble(f, "Ciao Mario"), "RightMenu", "Chiama 5550100002"); Forms.Menu(f, "Indietro"); };
+            Ui.Run(() => new FormConversazione().ShowDialog(), call);
+            Assert.EndsWith("\tout\t5550100002\n", File.ReadAllText(Phone.Device("calls.log")));
+        }
+
+        [Fact]
+        public void ResendGoesByTheServiceTheMessageWentBy()
+        {
+            File.AppendAllText(Phone.Device("sms/sent.txt"), "sent1\t2026-12-01 12:00:00\t0\t3281112223\tLuca Verdi\tArrivo alle 8\n");
+            Luca();
+            Action<Form> resend = f =>
+            {
+                Forms.Choose(f, 0, "Servizio JMS");
+                Forms.Popup(f, Bubble(f, "Arrivo alle 8"), "RightMenu", "Invia di nuovo");
+                Forms.Menu(f, "Invia");
+                Forms.Menu(f, "Indietro");
+            };
+            Ui.Run(() => new FormConversazione().ShowDialog(), resend, "Yes", "OK");
+
+            Assert.Contains("3281112223\tArrivo alle 8", File.ReadAllText(Phone.Device("sent-network.log")));
+            Assert.Equal(2, File.ReadAllLines(Phone.Device("sms/sent.txt")).Count(l => l.EndsWith("Arrivo alle 8")));
+            Assert.DoesNotContain("Arrivo alle 8", _server.State("users.xml"));
         }
 
         [Fact]
@@ -161,7 +207,9 @@ namespace BriteLin.Tests
             {
                 Forms.Tap(f, "Nuovo Multicontatto");
                 Forms.Tap(f, "Mario");
-                Assert.Contains("Mario R.", File.ReadAllText(Phone.Config("MultiUsers.xml")));
+                string saved = File.ReadAllText(Phone.Config("MultiUsers.xml"));
+                Assert.Contains("Mario R.", saved);
+                Assert.Contains("<Service Account_id=\"300\" Contact_id=\"1\"", saved);
                 Forms.Tap(f, "Mario R.");
                 names = Forms.Rows(f).Select(Forms.Text).ToArray();
                 Forms.Menu(f, "Indietro");
@@ -191,20 +239,47 @@ namespace BriteLin.Tests
         }
 
         [Fact]
-        public void SettingsHubOpensEachOfItsDialogs()
+        public void SignatureIsAddedToARepliesTextOnlyWhenEnabledInItsForm()
         {
-            string[] opened = { "FormImpoAccount", "FormImpoRubrica", "FormImpoServizi", "FormMultiContacts", "FormGestioneFirma" };
-            Action<Form> hub = f =>
+            Action<bool> firma = on => Ui.Run(() => new FormImpostazioni().ShowDialog(),
+                (Action<Form>)(f => { Forms.Menu(f, "Firma"); Forms.Menu(f, "Indietro"); }),
+                (Action<Form>)(f => { Forms.Type(f, 0, "Mario"); if (on) Forms.Tap(f, "Rispondi"); Forms.Menu(f, "Salva"); }), "OK");
+            Action<Form> reply = f =>
             {
-                foreach (string menu in new[] { "Generali", "Rubrica", "Servizi", "Gest. Contatti", "Firma" })
-                    Forms.Menu(f, menu);
+                Forms.Choose(f, 0, "Servizio JMS");
+                TextBox message = Ui.All(f).OfType<TextBox>().First();
+                message.Focus();
+                message.Text = "Arrivo" + message.Text;
+                Forms.Menu(f, "Invia");
                 Forms.Menu(f, "Indietro");
             };
-            Ui.Run(() => new FormImpostazioni().ShowDialog(), new object[] { hub }.Concat(opened.Select(name => (object)(Action<Form>)(d =>
+            firma(false);
+            Ui.Run(() => new FormConversazione().ShowDialog(), reply, "Yes", "OK");
+            firma(true);
+            Ui.Run(() => new FormConversazione().ShowDialog(), reply, "Yes", "OK");
+
+            string sent = File.ReadAllText(Phone.Config("Send.xml"));
+            Assert.Contains("sms=\"Arrivo\"", sent);
+            Assert.Contains("sms=\"Arrivo - Mario\"", sent);
+        }
+
+        [Fact]
+        public void StatisticsShowTheCountsPerServiceAfterSends()
+        {
+            ClassConnection.GetServiziFromXML();
+            foreach (int service in new[] { 0, 0, 1 })
+                ClassConnection.SendMsg(new ClassMessaggio { Sender = "Anna Neri", Number = "5550100002", SMSText = "Ciao", SMSTime = DateTime.Now, IsSentMsg = "1", Type = ClassConnection.ElencoServizi[service].Account_name }, ClassConnection.ElencoServizi[service]);
+            string[] rows = null;
+            Action<Form> statistics = f =>
             {
-                Assert.Equal(name, d.GetType().Name);
-                Forms.Menu(d, "Indietro");
-            }))).ToArray());
+                rows = Forms.Rows(f).Select(r => Forms.Text(r) + (r is HTCContactsStyle4 ? " " + ((HTCContactsStyle4)r).PrimaryColumn2Text : "")).ToArray();
+                Forms.Menu(f, "Indietro");
+            };
+            Ui.Run(() => new FormStatistiche().ShowDialog(), statistics);
+
+            Assert.Equal(new[] { "Messaggi totali inviati 3", "Messaggi inviati nel mese corrente 3", "Messaggi inviati oggi 3" }, rows.Skip(1).Take(3));
+            Assert.Equal(new[] { "Servizio JMS", "Messaggi totali inviati 2", "Messaggi inviati nel mese corrente 2", "Messaggi inviati oggi 2",
+                "Servizio SMS", "Messaggi totali inviati 1", "Messaggi inviati nel mese corrente 1", "Messaggi inviati oggi 1" }, rows.Skip(6));
         }
     }
 }

@@ -185,10 +185,12 @@ namespace BriteLin.Tests
     /// <summary>The service's stand-in server on port 80, with a fresh copy of its seeded data.</summary>
     public class Server : IDisposable
     {
-        private readonly System.Diagnostics.Process _process;
+        private System.Diagnostics.Process _process;
         public readonly string Data = Path.Combine(Path.GetTempPath(), "britelin-server-" + Guid.NewGuid().ToString("N"));
 
-        public Server()
+        public Server() { Start(); }
+
+        private void Start()
         {
             string exe = Path.Combine(Phone.Repo, "stubs", "server", "bin", "Debug", "net48", "BriteLinServer.exe");
             _process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\" --port 80 --data \"" + Data + "\"")
@@ -197,6 +199,15 @@ namespace BriteLin.Tests
         }
 
         public string State(string file) { return File.ReadAllText(Path.Combine(Data, file)); }
+
+        /// <summary>Stops the server, lets the test change its data files, and starts it again on them.</summary>
+        public void Restart(Action<string> change)
+        {
+            _process.Kill();
+            _process.WaitForExit();
+            change(Data);
+            Start();
+        }
 
         public void Dispose()
         {
@@ -263,6 +274,15 @@ namespace BriteLin.Tests
             bool cancelScroll = false;
             row.OnMouseDown(1, 1, ref cancelScroll);
             row.OnMouseUp(1, 1);
+        }
+
+        /// <summary>A tap on a row with more settings under it, that the list opens.</summary>
+        public static void Open(Form form, string text)
+        {
+            StedySoft.SenseSDK.SensePanelMoreItem more = Rows(form).OfType<StedySoft.SenseSDK.SensePanelMoreItem>().First(m => m.PrimaryText == text);
+            MouseEventArgs at = new MouseEventArgs(MouseButtons.Left, 1, 1, more.ClientRectangle.Top + 1, 0);
+            foreach (string name in new[] { "OnMouseDown", "OnMouseUp" })
+                typeof(Control).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(List(form), new object[] { at });
         }
 
         public static void Tap(Form form, string text)

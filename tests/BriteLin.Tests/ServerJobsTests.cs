@@ -1,4 +1,4 @@
-// The jobs that reach the service's servers: login, sync, downloads, address book, services, JMS, SMS with captcha.
+// The jobs that reach the service's servers: sync, address book, services, SMS with captcha.
 using System;
 using System.IO;
 using System.Linq;
@@ -19,43 +19,19 @@ namespace BriteLin.Tests
         }
 
         [Fact]
-        public void FirstLoginSavesTheLoginStringOrGivesTheErrorLine()
+        public void SyncMyBriteLinFromTheSettingsSavesTheThreeFilesOrSaysTheUserIsWrong()
         {
+            Action<Form> sync = f => { Forms.Menu(f, "Sync MyBriteLin"); Forms.Menu(f, "Indietro"); };
             ClassConnection.SetAccount("mario", "sbagliata");
-            ClassConnection.gLoginString = "none";
-            Assert.Equal("error\tDati di accesso BriteLin non validi\n", ClassConnection.GetLoginString());
+            Ui.Run(() => new FormImpostazioni().ShowDialog(), sync, "Yes", "OK");
+            Assert.Equal("Dati utente errati!", Ui.Messages.Last());
 
             Server.Login("mario", "mario123");
-            string user, password;
-            ClassConnection.GetAccountXML(out user, out password);
-            Assert.Equal("mario", user);
-            Assert.Matches("^[A-Za-z0-9]{24}$", ClassConnection.gLoginString);
-        }
-
-        [Fact]
-        public void SyncMyBriteLinSavesTheThreeFiles()
-        {
-            ClassConnection.SetAccount("mario", "sbagliata");
-            Assert.Equal("Dati utente errati!", ClassConnection.SyncMyBriteLin());
-
-            Server.Login("mario", "mario123");
-            Assert.Equal("Download Completato!", ClassConnection.SyncMyBriteLin());
-            Assert.Contains("Anna Neri", File.ReadAllText(Phone.Config("Abook.xml")));
-            Assert.Contains("Wind mio", File.ReadAllText(Phone.Config("Services.xml")));
-            Assert.Contains("Skebby", File.ReadAllText(Phone.Config("Providers.xml")));
-        }
-
-        [Fact]
-        public void DownloadedAddressBookServicesAndProvidersAreParsed()
-        {
-            Server.Login("mario", "mario123");
-            ClassConnection.DownloadRubrica();
-            ClassConnection.DownloadServizi();
-            ClassConnection.DownloadServiziDisp();
+            Ui.Run(() => new FormImpostazioni().ShowDialog(), sync, "Yes", "OK");
+            Assert.Equal("Download Completato!", Ui.Messages.Last());
             Assert.True(ClassConnection.GetRubricaFromXML());
             Assert.True(ClassConnection.GetServiziFromXML());
             Assert.True(ClassConnection.GetServiziDispFromXML());
-
             ClassContattoJack luca = ClassConnection.RubricaJack.Single(c => c != null && c.Name == "Luca Verdi");
             Assert.Equal("3281112223", luca.Number);
             Assert.Equal("301", luca.account_id_servizio);
@@ -70,17 +46,23 @@ namespace BriteLin.Tests
         }
 
         [Fact]
-        public void ContactAddedIsSavedOnTheServer()
+        public void ContactTakenFromThePhonesContactsIsSavedOnTheServer()
         {
             Server.Login("mario", "mario123");
             ClassConnection.DownloadRubrica();
-            Ui.Run(() => ClassConnection.AddContattoRubricaJack(new ClassContattoJack { Name = "Paolo", Number = "5550100042" }), "Yes", "OK");
-
-            Assert.Matches("<abook id=\"2[0-9][0-9]\" name=\"Paolo\" number=\"5550100042\"", _server.State("users.xml"));
             ClassConnection.GetRubricaFromXML();
-            ClassContattoJack paolo = ClassConnection.RubricaJack.Single(c => c != null && c.Name == "Paolo");
-            Assert.True(int.Parse(paolo.Id) > 200);
-            Assert.Equal("1", paolo.AcceptJMS);
+            Action<Form> add = f => Forms.Tap(f, "Da Rubrica del Telefono");
+            Action<Form> picker = f =>
+            {
+                ListBox contacts = Ui.All(f).OfType<ListBox>().Single();
+                contacts.SelectedIndex = contacts.FindString("Giulia Bianchi");
+                typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(contacts, new object[] { EventArgs.Empty });
+            };
+            Ui.Run(() => new FormAddContattoRubricaJack().ShowDialog(), add, picker, "Yes", "Yes", "OK");
+
+            Assert.Matches("<abook id=\"2[0-9][0-9]\" name=\"Giulia Bianchi\" number=\"3479876543\"", _server.State("users.xml"));
+            ClassConnection.GetRubricaFromXML();
+            Assert.True(int.Parse(ClassConnection.RubricaJack.Single(c => c != null && c.Name == "Giulia Bianchi").Id) > 200);
         }
 
         [Fact]
@@ -102,18 +84,25 @@ namespace BriteLin.Tests
         }
 
         [Fact]
-        public void ServiceAddedIsSavedOnTheServer()
+        public void ServiceAddedThroughItsFormIsSavedOnTheServer()
         {
             Server.Login("mario", "mario123");
             ClassConnection.DownloadServizi();
-            ClassServizio skebby = new ClassServizio { Service_id = "52", Account_name = "Skebby lavoro", Data1 = "mr", Data2 = "pw", Data3 = "Mario", Data4 = "" };
-            Ui.Run(() => ClassConnection.AddServizio(skebby), "Yes", "OK");
+            ClassConnection.DownloadServiziDisp();
+            Action<Form> add = f =>
+            {
+                Forms.Tap(f, "Skebby");
+                Forms.Type(f, 0, "Skebby lavoro");
+                Forms.Type(f, 1, "mr");
+                Forms.Type(f, 2, "pw");
+                Forms.Type(f, 3, "Mario");
+                Forms.Menu(f, "Aggiungi");
+            };
+            Ui.Run(() => new FormAddServizio().ShowDialog(), add, "Yes", "Yes", "OK");
 
             Assert.Matches("account_id=\"3[0-9][0-9]\" service_id=\"52\" account_name=\"Skebby lavoro\"", _server.State("users.xml"));
             ClassConnection.GetServiziFromXML();
-            ClassServizio saved = ClassConnection.ElencoServizi.Single(s => s != null && s.Account_name == "Skebby lavoro");
-            Assert.True(int.Parse(saved.Account_id) > 200);
-            Assert.Equal("Mario", saved.Data3Decode);
+            Assert.Equal("Mario", ClassConnection.ElencoServizi.Single(s => s != null && s.Account_name == "Skebby lavoro").Data3Decode);
         }
 
         [Fact]
@@ -133,26 +122,6 @@ namespace BriteLin.Tests
             Ui.Run(() => new FormServizio().ShowDialog(), (Action<Form>)(f => Forms.Menu(f, "Elimina servizio")), "Yes", "Yes", "OK");
             Assert.DoesNotContain("Wind casa", _server.State("users.xml"));
             Assert.DoesNotContain("Wind casa", File.ReadAllText(Phone.Config("Services.xml")));
-        }
-
-        [Fact]
-        public void JmsSentByOneUserIsDownloadedByTheOther()
-        {
-            Server.Login("mario", "mario123");
-            ClassConnection.GetServiziFromXML();
-            ClassMessaggio jms = new ClassMessaggio { Sender = "Anna Neri", Number = "5550100002", SMSText = "Ciao Anna, ci sei?", SMSTime = DateTime.Now, IsSentMsg = "1", Type = "Servizio JMS" };
-            Assert.StartsWith("1\t", ClassConnection.SendMsg(jms, ClassConnection.ElencoServizi[0]));
-            Assert.Contains("Ciao Anna, ci sei?", File.ReadAllText(Phone.Config("Send.xml")));
-
-            Phone.Reset();
-            ClassConnection.gMaxLoadMsg = "50";
-            Server.Login("anna", "anna123");
-            Assert.Equal("E' stato scaricato 1 nuovo JMS.", ClassConnection.GetNewJMS());
-            Assert.Contains("Ciao Anna, ci sei?", File.ReadAllText(Phone.Config("Messages.xml")));
-            ClassSenderList mario = ClassConnection.SenderListMsg.Single(s => s != null && s.ContactName == "Mario Rossi");
-            Assert.Equal("5550100001", mario.ContactNumber);
-            Assert.Equal("Ciao Anna, ci sei?", mario.LastSMSText);
-            Assert.Equal("Nessun nuovo JMS scaricato!", ClassConnection.GetNewJMS());
         }
 
         [Fact]

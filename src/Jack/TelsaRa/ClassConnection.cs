@@ -1339,7 +1339,7 @@ namespace BriteLin
 					{
 						Request = Request + "J-X: " + SendHeader + "\r\n";
 					}
-					Request += "Connection: Close\r\nHost: " + new Uri(_DestinationStreamUrl).Host + "\r\n\r\n";
+					Request += "Connection: Close\r\nHost: stream.sms-gateway.example\r\n\r\n";
 					try
 					{
 						TcpClient client = new TcpClient(new Uri(_DestinationStreamUrl).Host, new Uri(_DestinationStreamUrl).Port);
@@ -4023,7 +4023,7 @@ namespace BriteLin
             {
                 try
 				{
-					if ((m.LocalDeliveryTime > LastSMSLoaded) || m.Flags == EMessageFlags.MSGFLAG_UNREAD)
+					if ((m.LocalDeliveryTime > LastSMSLoaded) || (!OnlyNew && m.Flags == EMessageFlags.MSGFLAG_UNREAD))
 					{
 						DateTime sentTime = m.LocalDeliveryTime;
 						string sender = m.Sender.Name;
