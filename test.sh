@@ -1,5 +1,6 @@
 #!/usr/bin/env bash
-# Builds BriteLin, its stand-ins and tests, points the service's names at this machine (/etc/hosts), then runs the tests under Mono on a 480x640 Xvfb screen (the VGA phone).
+# Builds BriteLin, its stand-ins and tests, points the service's names at this machine (/etc/hosts), then runs the
+# tests under Mono on a 480x640 Xvfb screen (the VGA phone).
 set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build BriteLin.sln -nologo -v q
