@@ -128,7 +128,7 @@ namespace BriteLin
             if (KeyBoard.Enabled)
             {
                 SenseListControl.ISenseListItem item = senseList.FocusedItem;
-                Rectangle itemBounds = item.ClientRectangle;
+                Rectangle itemBounds = item == null ? Rectangle.Empty : item.ClientRectangle;
                 itemBounds.Offset(0, senseList.Bounds.Top);
 
                 if (item is SensePanelTextboxItem)
@@ -242,6 +242,10 @@ namespace BriteLin
                     {
 
                         SalvaFirma();
+                        if (bSave == false)
+                        {
+                            return;
+                        }
                     }
                 }
             }

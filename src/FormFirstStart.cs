@@ -156,6 +156,7 @@ namespace BriteLin
             ConnectionRegistryKey.SetValue("SuspendResume", optionsValue);
             int valore = 1;
             ConnectionRegistryKey.SetValue("CacheTime", valore);
+            ConnectionRegistryKey.Close();
             string PathEsecuzioneAutomatica;
             if (Directory.Exists("\\Windows\\Esecuzione automatica"))
             {
@@ -188,7 +189,7 @@ namespace BriteLin
             if (this.KeyBoard.Enabled)
             {
                 SenseListControl.ISenseListItem selected = senseList.FocusedItem;
-                Rectangle boundRect = selected.ClientRectangle;
+                Rectangle boundRect = selected == null ? Rectangle.Empty : selected.ClientRectangle;
                 boundRect.Offset(0, senseList.Bounds.Top);
 
                 if (selected is SensePanelTextboxItem)

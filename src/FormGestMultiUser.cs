@@ -50,6 +50,8 @@ namespace BriteLin {
         string SenseCorrOraContactBK = "";
         string senseNameTextBK;
         string senseThumbTextBK;
+        string senseNameTextOrig;
+        string senseThumbTextOrig;
         string menuSalvaBK;
         string menuAssociaNewContactBK;
         string menuEliminaContattiBK;
@@ -117,6 +119,8 @@ namespace BriteLin {
             menuEliminaContattiBK = this.menuSubItem3.Text;
 
             LoadMultiUser();
+            senseNameTextOrig = senseNameTextBK;
+            senseThumbTextOrig = senseThumbTextBK;
 
             formLoaded = true;
 
@@ -176,7 +180,7 @@ namespace BriteLin {
             bool NotFileThumb = false;
 
             if (ThumbSelected != null) {
-                if (ThumbSelected.Contains(".jpg") | ThumbSelected.Contains(".png") | ThumbSelected.Contains(".gif") | ThumbSelected.Contains(".bmp")) {
+                if (ThumbSelected.ToLower().Contains(".jpg") | ThumbSelected.ToLower().Contains(".png") | ThumbSelected.ToLower().Contains(".gif") | ThumbSelected.ToLower().Contains(".bmp")) {
                     string myTempPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                     myTempPath = myTempPath + "\\Resources\\ContactPictures\\" + ThumbSelected;
                     if (!System.IO.File.Exists(myTempPath)) {
@@ -292,6 +296,7 @@ namespace BriteLin {
             #region gestione tastiera
             SIP.Disable();
             SIP.Enable(senseList.Handle);
+            this.KeyboardGestUser.EnabledChanged -= new System.EventHandler(this.KeyboardGestUser_EnabledChanged);
             this.KeyboardGestUser.EnabledChanged += new System.EventHandler(this.KeyboardGestUser_EnabledChanged);
             #endregion
 
@@ -478,6 +483,7 @@ namespace BriteLin {
             #region gestione tastiera
             SIP.Disable();
             SIP.Enable(senseList.Handle);
+            this.KeyboardGestUser.EnabledChanged -= new System.EventHandler(this.KeyboardGestUser_EnabledChanged);
             this.KeyboardGestUser.EnabledChanged += new System.EventHandler(this.KeyboardGestUser_EnabledChanged);
             #endregion
         }
@@ -582,6 +588,9 @@ namespace BriteLin {
         }
 
         private void menuSalva_Click(object sender, EventArgs e) {
+            if (DialogStep == 4) {
+                LoadMultiUser();
+            }
             this.Close();
         }
 
@@ -594,8 +603,8 @@ namespace BriteLin {
             else {
                 if (ClassGlobalClass.ArrayListIsDifferent(ServiziRisposta, ServiziRispostaBK) |
                     ClassGlobalClass.ArrayListIsDifferent(ContactsXmulticontatto, ContactsXmulticontattoBK) |
-                    senseName.Text != senseNameTextBK |
-                    senseThumb.PrimaryText != senseThumbTextBK) {
+                    senseName.Text != senseNameTextOrig |
+                    senseThumb.PrimaryText != senseThumbTextOrig) {
 
                     if (SenseMessageBoxTryCatch.MessageBox("Vuoi salvare le modifiche?", ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.YesNo) == DialogResult.Yes) {
                         if (senseName.Text == null | senseName.Text == string.Empty) {
@@ -755,6 +764,7 @@ namespace BriteLin {
             #region gestione tastiera
             SIP.Disable();
             SIP.Enable(senseList.Handle);
+            this.KeyboardGestUser.EnabledChanged -= new System.EventHandler(this.KeyboardGestUser_EnabledChanged);
             this.KeyboardGestUser.EnabledChanged += new System.EventHandler(this.KeyboardGestUser_EnabledChanged);
             #endregion
         }
@@ -811,14 +821,14 @@ namespace BriteLin {
                             senseItemConvers.PrimaryText = ClassConnection.SenderListMsg[loopSender].ContactName + " (" + ClassConnection.SenderListMsg[loopSender].CountMsg + ")";
                             string lastSMSTime;
 
-                            if (ClassConnection.SenderListMsg[loopSender].LastSMSTime.Day == DateTime.Now.Day & ClassConnection.SenderListMsg[loopSender].LastSMSTime.Month == DateTime.Now.Month) {
+                            if (ClassConnection.SenderListMsg[loopSender].LastSMSTime.Date == DateTime.Today) {
                                 lastSMSTime = ClassConnection.SenderListMsg[loopSender].LastSMSTime.ToShortTimeString();
                             }
-                            else if (ClassConnection.SenderListMsg[loopSender].LastSMSTime.Day == (DateTime.Now.Day - 1) & ClassConnection.SenderListMsg[loopSender].LastSMSTime.Month == DateTime.Now.Month) {
+                            else if (ClassConnection.SenderListMsg[loopSender].LastSMSTime.Date == DateTime.Today.AddDays(-1)) {
                                 lastSMSTime = "Ieri";
                             }
                             else {
-                                lastSMSTime = ClassConnection.SenderListMsg[loopSender].LastSMSTime.ToShortDateString().Substring(0, 5);
+                                lastSMSTime = ClassConnection.SenderListMsg[loopSender].LastSMSTime.ToString("dd/MM");
                             }
                             string lastSMSText = ClassConnection.SenderListMsg[loopSender].LastSMSText;
                             senseItemConvers.Index = loopSender;
@@ -847,6 +857,7 @@ namespace BriteLin {
                                         senseItemConvers.iThumbnailLeft = image_tmp;
                                         image_tmp = null;
                                     }
+                                    oContact.Dispose();
                                 }
                                 catch { }
                             }
@@ -882,7 +893,7 @@ namespace BriteLin {
                 SIP.Disable();
                 ChooseContactDialog myChooseContactDialog = new ChooseContactDialog();
                 myChooseContactDialog.ChooseContactOnly = false;
-                myChooseContactDialog.RequiredProperties = new ContactProperty[1] { ContactProperty.BusinessTelephoneNumber };
+                myChooseContactDialog.RequiredProperties = new ContactProperty[1] { ContactProperty.AllPhone };
                 DialogResult Result = myChooseContactDialog.ShowDialog();
                 if (Result == DialogResult.OK) {
                     Microsoft.WindowsMobile.PocketOutlook.Contact gettedContact = (Contact)myChooseContactDialog.SelectedContact;
@@ -892,6 +903,7 @@ namespace BriteLin {
                     LoadMultiUser();
                 }
                 else {
+                    myChooseContactDialog.Dispose();
                     SIP.Disable();
                     LoadChoiceTypeContact();
                 }

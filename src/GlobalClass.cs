@@ -285,6 +285,7 @@ namespace BriteLin
                 System.Diagnostics.Process p = new Process();
                 p.StartInfo.FileName=_urlTextText;
                 p.Start();
+                p.Dispose();
             }
         }
 
@@ -304,8 +305,8 @@ namespace BriteLin
 
         public void DrawBackColor(Color __BackColor, Rectangle __Rectangle, Graphics g)
         {
-            SolidBrush p_bg_brush = new SolidBrush(__BackColor);
-            g.FillRectangle(p_bg_brush, __Rectangle);
+            using (SolidBrush p_bg_brush = new SolidBrush(__BackColor))
+                g.FillRectangle(p_bg_brush, __Rectangle);
         }
 
         public void Draw_HTCContactsStyle1(Graphics g)
@@ -373,12 +374,12 @@ namespace BriteLin
                 if (this._urlTextText == null)
                 {
                     //  Primary Text
-                    if (this._primaryText != string.Empty)
+                    if (!string.IsNullOrEmpty(this._primaryText))
                     {
                         this._primaryTextSize = new Size(
                                                         Screen.PrimaryScreen.Bounds.Width - (ClassGlobalClass.IsVga() == true ? 20 : 10),
                                                         DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateStringHeight(
-                                                                                                                     this._primaryText.Substring(0, 10),
+                                                                                                                     this._primaryText.Substring(0, Math.Min(10, this._primaryText.Length)),
                                                                                                                      this._primaryTextFontName,
                                                                                                                      Convert.ToInt32(this._primaryTextFontSize),
                                                                                                                      this._primaryTextFontStyle,
@@ -396,7 +397,7 @@ namespace BriteLin
                 else
                 {
                     //  Primary Text
-                    if (this._primaryText != string.Empty)
+                    if (!string.IsNullOrEmpty(this._primaryText))
                     {
                        this._primaryTextSize = new Size(Screen.PrimaryScreen.Bounds.Width - (ClassGlobalClass.IsVga() == true ? 20 : 10),
                                                        Convert.ToInt32(this.ClientRectangle.Height / 2));
@@ -405,7 +406,7 @@ namespace BriteLin
                         this._primaryTextLocationY = this.ClientRectangle.Top + 
                                                       ((this.ClientRectangle.Height / 2) / 2) - 
                                                       (DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateStringHeight(
-                                                                                                                    this._primaryText.Substring(0,10),
+                                                                                                                    this._primaryText.Substring(0, Math.Min(10, this._primaryText.Length)),
                                                                                                                     this._primaryTextFontName,
                                                                                                                     Convert.ToInt32(this._primaryTextFontSize),
                                                                                                                     this._primaryTextFontStyle,
@@ -414,7 +415,7 @@ namespace BriteLin
                    }
 
                     // URL Text
-                    if (this._urlTextText != string.Empty)
+                    if (!string.IsNullOrEmpty(this._urlTextText))
                     {
                         this._urlTextTextSize = new Size(
                                                         Screen.PrimaryScreen.Bounds.Width - (ClassGlobalClass.IsVga() == true ? 20 : 10),
@@ -425,7 +426,7 @@ namespace BriteLin
                                                      (ClientRectangle.Height / 2) + 
                                                      ((this.ClientRectangle.Height / 2) / 2) - 
                                                      (DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateStringHeight(
-                                                                                                                   this._urlTextText.Substring(0, 10),
+                                                                                                                   this._urlTextText.Substring(0, Math.Min(10, this._urlTextText.Length)),
                                                                                                                    this._urlTextTextFontName,
                                                                                                                    Convert.ToInt32(this._urlTextTextFontSize),
                                                                                                                    this._urlTextTextFontStyle,
@@ -440,7 +441,7 @@ namespace BriteLin
                 if (this._urlTextText == null)
                 {
                     //  Primary Text
-                    if (this._primaryText != string.Empty)
+                    if (!string.IsNullOrEmpty(this._primaryText))
                     {
                         this._primaryTextSize = new Size(
                                                             Convert.ToInt32(Screen.PrimaryScreen.Bounds.Width - 
@@ -456,7 +457,7 @@ namespace BriteLin
                         this._primaryTextLocationY = this.ClientRectangle.Top + 
                                                      (this.ClientRectangle.Height / 2) - 
                                                      (DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateStringHeight(
-                                                                                                            this._primaryText.Substring(0, 10),
+                                                                                                            this._primaryText.Substring(0, Math.Min(10, this._primaryText.Length)),
                                                                                                             this._primaryTextFontName,
                                                                                                             Convert.ToInt32(this._primaryTextFontSize),
                                                                                                             this._primaryTextFontStyle,
@@ -467,7 +468,7 @@ namespace BriteLin
                 else
                 {
                     //  Primary Text
-                    if (this._primaryText != string.Empty)
+                    if (!string.IsNullOrEmpty(this._primaryText))
                     {
                         this._primaryTextSize = new Size(
                                                             Convert.ToInt32(Screen.PrimaryScreen.Bounds.Width - 
@@ -483,7 +484,7 @@ namespace BriteLin
                         this._primaryTextLocationY = this.ClientRectangle.Top +
                                                      ((this.ClientRectangle.Height / 2) / 2) - 
                                                      (DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateStringHeight(
-                                                                                                            this._primaryText.Substring(0,10),
+                                                                                                            this._primaryText.Substring(0, Math.Min(10, this._primaryText.Length)),
                                                                                                             this._primaryTextFontName,
                                                                                                             Convert.ToInt32(this._primaryTextFontSize),
                                                                                                             this._primaryTextFontStyle,
@@ -492,7 +493,7 @@ namespace BriteLin
                     }
 
                     // URL Text
-                    if (this._urlTextText != string.Empty)
+                    if (!string.IsNullOrEmpty(this._urlTextText))
                     {
                             this._urlTextTextSize = new Size(
                                                                 Convert.ToInt32(Screen.PrimaryScreen.Bounds.Width - 
@@ -509,7 +510,7 @@ namespace BriteLin
                                                      (this.ClientRectangle.Height / 2) +
                                                      ((this.ClientRectangle.Height / 2) / 2) -
                                                      (DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateStringHeight(
-                                                                                                            this._urlTextText.Substring(0, 10),
+                                                                                                            this._urlTextText.Substring(0, Math.Min(10, this._urlTextText.Length)),
                                                                                                             this._urlTextTextFontName,
                                                                                                             Convert.ToInt32(this._urlTextTextFontSize),
                                                                                                             this._urlTextTextFontStyle,
@@ -524,7 +525,7 @@ namespace BriteLin
                     if (this._urlTextText == null)
                     {
                         //  Primary Text
-                        if (this._primaryText != string.Empty)
+                        if (!string.IsNullOrEmpty(this._primaryText))
                         {
                             this._primaryTextSize = new Size(
                                                                 Convert.ToInt32(Screen.PrimaryScreen.Bounds.Width - 
@@ -539,7 +540,7 @@ namespace BriteLin
                             this._primaryTextLocationY = this.ClientRectangle.Top + 
                                                          (this.ClientRectangle.Height / 2) -
                                                          (DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateStringHeight(
-                                                                                                                       this._primaryText.Substring(0,10),
+                                                                                                                       this._primaryText.Substring(0, Math.Min(10, this._primaryText.Length)),
                                                                                                                        this._primaryTextFontName,
                                                                                                                        Convert.ToInt32(this._primaryTextFontSize),
                                                                                                                        this._primaryTextFontStyle,
@@ -550,7 +551,7 @@ namespace BriteLin
                     else
                     {
                         //  Primary Text
-                        if (this._primaryText != string.Empty)
+                        if (!string.IsNullOrEmpty(this._primaryText))
                         {
                             this._primaryTextSize = new Size(
                                                             Convert.ToInt32(Screen.PrimaryScreen.Bounds.Width - 
@@ -565,7 +566,7 @@ namespace BriteLin
                             this._primaryTextLocationY = this.ClientRectangle.Top +
                                                          ((this.ClientRectangle.Height / 2) / 2) - 
                                                          (DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateStringHeight(
-                                                                                                            this._primaryText.Substring(0, 10),
+                                                                                                            this._primaryText.Substring(0, Math.Min(10, this._primaryText.Length)),
                                                                                                             this._primaryTextFontName,
                                                                                                             Convert.ToInt32(this._primaryTextFontSize),
                                                                                                             this._primaryTextFontStyle,
@@ -574,7 +575,7 @@ namespace BriteLin
                            }
 
                         // URL Text
-                        if (this._urlTextText != string.Empty)
+                        if (!string.IsNullOrEmpty(this._urlTextText))
                         {
                             this._urlTextTextSize = new Size(
                                                               Convert.ToInt32(Screen.PrimaryScreen.Bounds.Width - 
@@ -590,7 +591,7 @@ namespace BriteLin
                                                          (ClientRectangle.Height / 2) +
                                                          ((this.ClientRectangle.Height / 2) / 2) -
                                                          (DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateStringHeight(
-                                                                                                                     this._urlTextText.Substring(0, 10),
+                                                                                                                     this._urlTextText.Substring(0, Math.Min(10, this._urlTextText.Length)),
                                                                                                                      this._urlTextTextFontName,
                                                                                                                      Convert.ToInt32(this._urlTextTextFontSize),
                                                                                                                      this._urlTextTextFontStyle,
@@ -605,7 +606,7 @@ namespace BriteLin
                 if (this._urlTextText == null)
                 {
                     //  Primary Text
-                    if (this._primaryText != string.Empty)
+                    if (!string.IsNullOrEmpty(this._primaryText))
                     {
                         this._primaryTextSize = new Size(
                                                             Convert.ToInt32(Screen.PrimaryScreen.Bounds.Width - 
@@ -620,7 +621,7 @@ namespace BriteLin
                         this._primaryTextLocationY = ClientRectangle.Top + 
                                                      (ClientRectangle.Height / 2) - 
                                                      (DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateStringHeight(
-                                                                                                            this._primaryText.Substring(0, 10),
+                                                                                                            this._primaryText.Substring(0, Math.Min(10, this._primaryText.Length)),
                                                                                                             this._primaryTextFontName,
                                                                                                             Convert.ToInt32(this._primaryTextFontSize),
                                                                                                             this._primaryTextFontStyle,
@@ -631,7 +632,7 @@ namespace BriteLin
                 else
                 {
                     //  Primary Text
-                    if (this._primaryText != string.Empty)
+                    if (!string.IsNullOrEmpty(this._primaryText))
                     {
                         this._primaryTextSize = new Size(
                                                             Convert.ToInt32(Screen.PrimaryScreen.Bounds.Width - 
@@ -646,7 +647,7 @@ namespace BriteLin
                         this._primaryTextLocationY = this.ClientRectangle.Top + 
                                                      (ClientRectangle.Height / 2 / 2) - 
                                                      (DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateStringHeight(
-                                                                                                            this._primaryText.Substring(0, 10),
+                                                                                                            this._primaryText.Substring(0, Math.Min(10, this._primaryText.Length)),
                                                                                                             this._primaryTextFontName,
                                                                                                             Convert.ToInt32(this._primaryTextFontSize),
                                                                                                             this._primaryTextFontStyle,
@@ -655,7 +656,7 @@ namespace BriteLin
                     }
 
                     // URL Text
-                    if (this._urlTextText != string.Empty)
+                    if (!string.IsNullOrEmpty(this._urlTextText))
                     {
                         this._urlTextTextSize = new Size(
                                                             Convert.ToInt32(Screen.PrimaryScreen.Bounds.Width - 
@@ -670,7 +671,7 @@ namespace BriteLin
                                                      (ClientRectangle.Height / 2) + 
                                                     ((this.ClientRectangle.Height / 2) / 2) - 
                                                     (DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateStringHeight(
-                                                                                                            this._urlTextText.Substring(0, 10),
+                                                                                                            this._urlTextText.Substring(0, Math.Min(10, this._urlTextText.Length)),
                                                                                                             this._urlTextTextFontName,
                                                                                                             Convert.ToInt32(this._urlTextTextFontSize),
                                                                                                             this._urlTextTextFontStyle,
@@ -680,7 +681,7 @@ namespace BriteLin
                 }
             }
 
-            if (this._primaryText != string.Empty)
+            if (!string.IsNullOrEmpty(this._primaryText))
             {
                 this._primaryTextCharsCount = DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateCharactersCanFit(
                                                                                                         this._primaryText,
@@ -697,7 +698,7 @@ namespace BriteLin
                     this._primaryTextModified = this._primaryText;    
             }
 
-            if (this._urlTextText != string.Empty)
+            if (!string.IsNullOrEmpty(this._urlTextText))
             {
                 this._urlTextTextCharsCount = DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateCharactersCanFit(
                                                                                                         this._urlTextText,
@@ -715,7 +716,7 @@ namespace BriteLin
             }
             
             //  Draw Primary Text
-            if (this._primaryText != string.Empty)
+            if (!string.IsNullOrEmpty(this._primaryText))
             {
                 using (Font f = new Font(this._primaryTextFontName, this._primaryTextFontSize, this._primaryTextFontStyle))
                 using (Brush b = new SolidBrush(this._primaryTextForeColor))
@@ -734,7 +735,7 @@ namespace BriteLin
             }
 
             //  Draw URL Text
-            if (this._urlTextText != string.Empty)
+            if (!string.IsNullOrEmpty(this._urlTextText))
             {
                 using (Font f = new Font(this._urlTextTextFontName, this._urlTextTextFontSize, this._urlTextTextFontStyle))
                 using (Brush b = new SolidBrush(this._urlTextTextForeColor))

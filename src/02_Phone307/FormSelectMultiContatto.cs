@@ -141,6 +141,8 @@ namespace BriteLin
                                    senseThumb.Children.Add(senseItemChild);
                                    GetFromContacts = true;
                                }
+                               contato.Dispose();
+                               stream.Dispose();
                           }
                           catch { }
                      }
@@ -292,8 +294,8 @@ namespace BriteLin
                                         senseItem.Children.Add(senseItemChild);
                                     }
                                 }
+                                senseList.AddItem(senseItem);
                             }
-                            senseList.AddItem(senseItem);
                         }
                         else if (ModalitàDialog == 2)
                         {
@@ -762,7 +764,7 @@ namespace BriteLin
             {
                 //eseguo l'azione solo se selezione lo smstext
                 StedySoft.SenseSDK.SenseListControl.ISenseListItem Selected = senseList.FocusedItem;
-                Rectangle r = Selected.ClientRectangle;
+                Rectangle r = Selected == null ? Rectangle.Empty : Selected.ClientRectangle;
                 r.Offset(0, senseList.Bounds.Top);
                 if (Selected is SensePanelTextboxItem)
                 {

@@ -230,6 +230,7 @@ namespace BriteLin
                         this.CreatesenseMessage();
 
                         StedySoft.SenseSDK.SIP.Enable(senseList.Handle);
+                        KeyBoard.EnabledChanged -= new System.EventHandler(this.sip_EnabledChanged);
                         KeyBoard.EnabledChanged += new System.EventHandler(this.sip_EnabledChanged);
 
                         //Ripristino posizione di scroll e last item attivo
@@ -514,6 +515,7 @@ namespace BriteLin
             senseList.ScrollList(50);
 
             StedySoft.SenseSDK.SIP.Enable(senseList.Handle);
+            KeyBoard.EnabledChanged -= new System.EventHandler(this.sip_EnabledChanged);
             KeyBoard.EnabledChanged += new System.EventHandler(this.sip_EnabledChanged);
 
         }
@@ -581,11 +583,11 @@ namespace BriteLin
                             strCallText = " ";
                         }
                         string strSMSTime;
-                        if (ClassConnection.SenderListMsg[ContactIndex].ElencoMessaggiJMS[z].SMSTime.Day == DateTime.Now.Day & ClassConnection.SenderListMsg[ContactIndex].ElencoMessaggiJMS[z].SMSTime.Month == DateTime.Now.Month)
+                        if (ClassConnection.SenderListMsg[ContactIndex].ElencoMessaggiJMS[z].SMSTime.Date == DateTime.Today)
                         {
                             strSMSTime = ClassConnection.SenderListMsg[ContactIndex].ElencoMessaggiJMS[z].SMSTime.ToShortTimeString();
                         }
-                        else if (ClassConnection.SenderListMsg[ContactIndex].ElencoMessaggiJMS[z].SMSTime.Day == DateTime.Now.Day - 1 & ClassConnection.SenderListMsg[ContactIndex].ElencoMessaggiJMS[z].SMSTime.Month == DateTime.Now.Month)
+                        else if (ClassConnection.SenderListMsg[ContactIndex].ElencoMessaggiJMS[z].SMSTime.Date == DateTime.Today.AddDays(-1))
                         {
                             strSMSTime = "Ieri, " + ClassConnection.SenderListMsg[ContactIndex].ElencoMessaggiJMS[z].SMSTime.ToShortTimeString();
                         }
@@ -1166,7 +1168,7 @@ namespace BriteLin
                 }
                 else
                 {
-                    CaratteriDisp = ClassConnection.ElencoServiziDisp[ServiceID].Maxlen.ToString();
+                    CaratteriDisp = (ClassConnection.ElencoServiziDisp[ServiceID] != null) ? ClassConnection.ElencoServiziDisp[ServiceID].Maxlen.ToString() : null;
                 }
 
                 if (ClassConnection.gHideImages != "1")
@@ -1277,7 +1279,10 @@ namespace BriteLin
 
             if (ClassConnection.gHideImages != "1")
             {
-
+                if (senseDividerStatusBar.Thumbnail != null)
+                {
+                    senseDividerStatusBar.Thumbnail.Dispose();
+                }
                 //Cambio Simbolo Divider
                 string thumbFilename11 = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                 thumbFilename11 = thumbFilename11 + "\\Resources\\ServiceIcons\\" + ServiceID.ToString() + ".png";
@@ -1495,7 +1500,7 @@ namespace BriteLin
                 senseHeader.Hide();
                 #region set scroll
                 SenseListControl.ISenseListItem item = senseList.FocusedItem;
-                Rectangle rect = item.ClientRectangle;
+                Rectangle rect = item == null ? Rectangle.Empty : item.ClientRectangle;
                 rect.Offset(0, senseList.Bounds.Top);
 
                 if (item is SensePanelTextboxItem)
@@ -1770,6 +1775,12 @@ namespace BriteLin
                         }
                     }
                 }
+                else
+                {
+                    Cursor.Current = Cursors.Default;
+                    senseDividerStatusBar.SecondaryText = "Invio non riuscito";
+                    SenseMessageBoxTryCatch.MessageBox("Invio non riuscito", ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.OK);
+                }
                 IsSending = false;
             }
         }
@@ -1995,6 +2006,7 @@ namespace BriteLin
             senseList.ScrollIntoView(senseDividerStatusBar);
 
             StedySoft.SenseSDK.SIP.Enable(senseList.Handle);
+            KeyBoard.EnabledChanged -= new System.EventHandler(this.sip_EnabledChanged);
             KeyBoard.EnabledChanged += new System.EventHandler(this.sip_EnabledChanged);
             ClassGlobalClass.RefreshMessaggi = true;
 

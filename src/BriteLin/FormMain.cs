@@ -203,7 +203,7 @@ namespace BriteLin
                 }
                 else
                 {
-                    OraMsg = Sender.LastSMSTime.ToShortDateString().Substring(0, 5);
+                    OraMsg = Sender.LastSMSTime.ToString("dd/MM");
                 }
                 senseItemConvers.Index = i;
                 senseItemConvers.Tag = i.ToString();
@@ -234,6 +234,8 @@ namespace BriteLin
                                 ImagingFactory.GetImaging().CreateImageFromBuffer(stream1.GetBuffer(), (uint)stream1.Length, 0, out imgContactPhoto);
                                 imgContactPhoto.GetThumbnail(ClassGlobalClass.IsVga() ? 65u : 35u, ClassGlobalClass.IsVga() ? 65u : 35u, out imgContactPhoto);
                                 senseItemConvers.iThumbnailLeft = imgContactPhoto;
+                                contactic.Dispose();
+                                stream1.Dispose();
                             }
                             catch { }
                         }

@@ -396,7 +396,7 @@ namespace BriteLin
 					}
 					else
 					{
-						this.CaratteriDisp = ClassConnection.ElencoServiziDisp[num2].Maxlen.ToString();
+						this.CaratteriDisp = ((ClassConnection.ElencoServiziDisp[num2] != null) ? ClassConnection.ElencoServiziDisp[num2].Maxlen.ToString() : null);
 					}
 				}
 				if (ClassConnection.gHideImages != "1")
@@ -498,6 +498,10 @@ namespace BriteLin
 			}
 			if (ClassConnection.gHideImages != "1")
 			{
+				if (this.senseDividerStatusBar.Thumbnail != null)
+				{
+					this.senseDividerStatusBar.Thumbnail.Dispose();
+				}
 				string text = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 				text = text + "\\Resources\\ServiceIcons\\" + this.ServiceID.ToString() + ".png";
 				if (!File.Exists(text))
@@ -717,6 +721,7 @@ namespace BriteLin
 				this.senseComboServizi.SelectedIndex = this.senseComboServiziBK;
 				this.senseList.ScrollIntoView(this.senseDividerStatusBar);
 				SIP.Enable(this.senseList.Handle);
+				this.KeyBoard.EnabledChanged -= new EventHandler(this.sip_EnabledChanged);
 				this.KeyBoard.EnabledChanged += new EventHandler(this.sip_EnabledChanged);
 			}
 		}
@@ -751,7 +756,7 @@ namespace BriteLin
 				}
 				this.senseAggiungiDest.Hide();
 				SenseListControl.ISenseListItem focusedItem = this.senseList.FocusedItem;
-				Rectangle clientRectangle = focusedItem.ClientRectangle;
+				Rectangle clientRectangle = (focusedItem == null) ? Rectangle.Empty : focusedItem.ClientRectangle;
 				clientRectangle.Offset(0, this.senseList.Bounds.Top);
 				if (focusedItem is SensePanelTextboxItem)
 				{
@@ -877,6 +882,9 @@ namespace BriteLin
 						{
 							ClassConnection.DisconnectInternet();
 						}
+						Cursor.Current = Cursors.Default;
+						this.senseDividerStatusBar.SecondaryText = "Invio non riuscito";
+						SenseMessageBoxTryCatch.MessageBox("Invio non riuscito", ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.OK);
 						return;
 					}
 					array2 = text.Split(array);

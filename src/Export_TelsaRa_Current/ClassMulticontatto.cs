@@ -117,7 +117,7 @@ namespace BriteLin
                 //Scorre tutta la struttura dei multicontatti
                 foreach (ClassContattoMC i2 in Contacts)
                 {
-                    if (ContactName == i2.name)
+                    if (i2 != null && ContactName == i2.name)
                     {
                         //Scorre tutta la collezione dei contatti cercando il contatto
                         int ContactIndex = s.Contacts.Items.Find(d, i2.name);
@@ -145,6 +145,7 @@ namespace BriteLin
                                     //Chiudo definitivamente
                                     p = null;
                                     j.Dispose();
+                                    s.Dispose();
                                     return ReturnValue;
                                 }
                                 else
@@ -178,7 +179,7 @@ namespace BriteLin
                 {
                     if (this.Thumb != string.Empty & this.Thumb != null)
                     {
-                        if (this.Thumb.Contains(".jpg") | this.Thumb.Contains(".png") | this.Thumb.Contains(".gif") | this.Thumb.Contains(".bmp"))
+                        if (this.Thumb.ToLower().Contains(".jpg") | this.Thumb.ToLower().Contains(".png") | this.Thumb.ToLower().Contains(".gif") | this.Thumb.ToLower().Contains(".bmp"))
                         {
                             string Percorso = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                             Percorso = Percorso + "\\Resources\\ContactPictures\\" + this.Thumb;
@@ -275,12 +276,12 @@ namespace BriteLin
             //Scorro i servizi
             foreach (ClassServizioMC mc in Services)
             {
-                if (mc.Account_id == ServiceAccount_id)
+                if (mc != null && mc.Account_id == ServiceAccount_id)
                 {
                     //Scorro i contatti
                     foreach (ClassContattoMC mc1 in Contacts)
                     {
-                        if (mc1.Contact_id == mc.Contact_id)
+                        if (mc1 != null && mc1.Contact_id == mc.Contact_id)
                         {
                             ReturnValue = mc1.phone;
                             return ReturnValue;
@@ -296,7 +297,7 @@ namespace BriteLin
             string ReturnValue = string.Empty;
             foreach (ClassContattoMC child in Contacts)
             {
-                if (child.name == ContactName)
+                if (child != null && child.name == ContactName)
                 {
                     ReturnValue = child.phone;
                     return ReturnValue;

@@ -303,7 +303,7 @@ namespace BriteLin
 			if (KeyBoard.Enabled)
 			{
 				SenseListControl.ISenseListItem item = senseList.FocusedItem;
-				Rectangle r = item.ClientRectangle;
+				Rectangle r = item == null ? Rectangle.Empty : item.ClientRectangle;
 				r.Offset(0, senseList.Bounds.Top);
 
 				if (item is SensePanelTextboxItem)
@@ -434,6 +434,7 @@ namespace BriteLin
 					ClassGlobalClass.RefreshServiziDialog = true;
 					Cursor.Current = Cursors.Default;
 					SenseMessageBoxTryCatch.MessageBox("Servizio Eliminato!", ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.OK);
+					ServizioDeleted = true;
 					this.Close();
 				}
 				else
@@ -525,7 +526,7 @@ namespace BriteLin
 						SenseMessageBoxTryCatch.MessageBox("Vuoi aggiornare il servizio anche sulla tua area personale?", ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.YesNo) == DialogResult.Yes)
 					{
 						Cursor.Current = Cursors.WaitCursor;
-						s_param = "service_id=" + ClassConnection.ElencoServizi[servizio].Service_id + "&account_name=" + senseTextboxNomeServ.Text + "&data_1=" + senseTextboxDato1.Text + "&data_2=" + senseTextboxDato2.Text + "&data_3=" + senseTextboxDato3.Text + "&data_4=" + senseTextboxDato4.Text + "&id=" + ClassConnection.ElencoServizi[servizio].Account_id;
+						s_param = "service_id=" + ClassConnection.ElencoServizi[servizio].Service_id + "&account_name=" + Uri.EscapeDataString(senseTextboxNomeServ.Text) + "&data_1=" + Uri.EscapeDataString(senseTextboxDato1.Text) + "&data_2=" + Uri.EscapeDataString(senseTextboxDato2.Text) + "&data_3=" + Uri.EscapeDataString(senseTextboxDato3.Text) + "&data_4=" + Uri.EscapeDataString(senseTextboxDato4.Text) + "&id=" + ClassConnection.ElencoServizi[servizio].Account_id;
 						s_result = ClassConnection.SendCommand("editService", "csv", true, null, s_param);
 						Cursor.Current = Cursors.Default;
 					}
@@ -557,7 +558,7 @@ namespace BriteLin
 
 			if (bfound)
 			{
-				nodeSelected.Attributes[2].InnerXml = senseTextboxNomeServ.Text;
+				nodeSelected.Attributes[2].Value = senseTextboxNomeServ.Text;
 				nodeSelected.Attributes[3].InnerXml = myClassBase64.Encode(senseTextboxDato1.Text);
 				nodeSelected.Attributes[4].InnerXml = myClassBase64.Encode(senseTextboxDato2.Text);
 				nodeSelected.Attributes[5].InnerXml = myClassBase64.Encode(senseTextboxDato3.Text);

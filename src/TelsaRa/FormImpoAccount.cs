@@ -326,6 +326,7 @@ namespace BriteLin
                 senseItem.Text = connessione;
                 senseConnectionForNoData.Items.Add(senseItem);
             }
+            key.Close();
 
             if (ClassConnection.gNoDataEnabled == "1")
             {
@@ -367,6 +368,7 @@ namespace BriteLin
             senseTimeOutConnection.LabelText = "Timeout disconnessione(Per applicare riavv. il telefono)";
             key = Registry.LocalMachine.CreateSubKey(@"Comm\ConnMgr\Planner\Settings");
             int CacheTime = (int)key.GetValue("CacheTime");
+            key.Close();
 
             senseTimeOutConnection.Text = CacheTime.ToString();
             SenseTimeOutConnectionBK = senseTimeOutConnection.Text;
@@ -985,10 +987,11 @@ namespace BriteLin
 
                 if (ClassGlobalClass.IsNumeric(senseTimeOutConnection.Text.Replace(",", "").Replace(".", "")))
                 {
-                    value = int.Parse(senseTimeOutConnection.Text.Replace(".", ""));
+                    value = int.Parse(senseTimeOutConnection.Text.Replace(",", "").Replace(".", ""));
                 }
 
                 key.SetValue("CacheTime", value);
+                key.Close();
 
                 //Salvataggio avvio automatico
 
@@ -1063,7 +1066,7 @@ namespace BriteLin
                 // Y location of the list itself. This is so that
                 // we can compare the bounds of the item to the
                 // visible desktop area of the input panel
-                Rectangle ItemBounds = FocusedItem.ClientRectangle;
+                Rectangle ItemBounds = FocusedItem == null ? Rectangle.Empty : FocusedItem.ClientRectangle;
                 ItemBounds.Offset(0, senseList.Bounds.Top);
 
                 // We only want to set the sip offset / scroll the
@@ -1143,7 +1146,7 @@ namespace BriteLin
         {
             SetPasswordTextToAsterix();
 
-            if ((senseTextboxUser.Text != string.Empty) & (PasswordWriting != string.Empty))
+            if ((senseTextboxUser.Text != string.Empty) & !string.IsNullOrEmpty(PasswordWriting))
             {
                 Cursor.Current = Cursors.WaitCursor;
 

@@ -224,7 +224,7 @@ namespace BriteLin
             else
                 this.senseItemRisparmioEx.SecondaryColumn2TextWidth = this.senseItemEx.Width / 3;
 
-            this.senseItemEx.ShowSeparator = false;
+            this.senseItemRisparmioEx.ShowSeparator = false;
             this.senseItemRisparmioEx.PropertyTable = HTCContactsStyle4Options.ProcessProperties(this.senseItemRisparmioEx);
             this.senseList.AddItem(this.senseItemRisparmioEx);
 

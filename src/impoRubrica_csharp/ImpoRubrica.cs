@@ -34,6 +34,10 @@ namespace BriteLin
 
 		private void InitializeControls()
 		{
+			if (GenericContactImage != null)
+			{
+				GenericContactImage.Dispose();
+			}
 			GenericContactImage = ClassGlobalClass.GetBitmapFromResoucesPath(ClassGlobalClass.IsVga() ? "contact_vga" : "contact_qvga");
 
 			senseList = new StedySoft.SenseSDK.SenseListControl();

@@ -108,6 +108,7 @@ namespace BriteLin
 				
 					Microsoft.Drawing.IImage image;
 					Microsoft.Drawing.ImagingFactory.GetImaging().CreateImageFromFile(file, out image);
+					Microsoft.Drawing.IImage imageFull = image;
 
 					if (ClassGlobalClass.IsVga())
 					{
@@ -119,6 +120,7 @@ namespace BriteLin
 						image.GetThumbnail(35, 35, out image);
 						senseItem.IThumbnail = image;
 					}
+					StedySoft.SenseSDK.DrawingCE.SenseAPIs.SenseImage.ReleaseIImage(imageFull);
 
 					senseList.AddItem(senseItem);
 				}
@@ -140,7 +142,10 @@ namespace BriteLin
 
 		private void FormSelectThumbXUser_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			senseList.ScrollIntoView(senseList[0]);
+			if (senseList.Count > 0)
+			{
+				senseList.ScrollIntoView(senseList[0]);
+			}
 			senseList.Clear();
 		}
 

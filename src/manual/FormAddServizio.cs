@@ -233,6 +233,7 @@ namespace BriteLin
 
             Cursor.Current = Cursors.Default;            
             StedySoft.SenseSDK.SIP.Enable(this.senseList.Handle);
+            KeyBoard.EnabledChanged -= new System.EventHandler(sip_EnabledChanged);
             KeyBoard.EnabledChanged += new System.EventHandler(sip_EnabledChanged);
         }
 
@@ -362,6 +363,7 @@ namespace BriteLin
             }
 
             StedySoft.SenseSDK.SIP.Enable(this.senseList.Handle);
+            KeyBoard.EnabledChanged -= new System.EventHandler(sip_EnabledChanged);
             KeyBoard.EnabledChanged += new System.EventHandler(sip_EnabledChanged);
         }
 
@@ -541,6 +543,7 @@ namespace BriteLin
                 this.senseItemServizioDisp.Dispose();
             }
             this.KeyBoard.Dispose();
+            this.Tempo.Dispose();
         }
 
         private void sip_EnabledChanged(object sender, EventArgs e)
@@ -550,7 +553,7 @@ namespace BriteLin
             if (KeyBoard.Enabled)
             {
                 SenseListControl.ISenseListItem edit = senseList.FocusedItem;
-                Rectangle rect = edit.ClientRectangle;
+                Rectangle rect = edit == null ? Rectangle.Empty : edit.ClientRectangle;
                 rect.Offset(0, this.senseList.Bounds.Top);
                 if (edit is SensePanelTextboxItem)
                 {

@@ -22,6 +22,7 @@ namespace BriteLin
         private SensePanelTextboxItem senseTextItem;
         private Size SizePicture = new Size();
         private Microsoft.Drawing.IImage Picture;
+        private System.Runtime.InteropServices.GCHandle PictureBuffer;
         private int CurrentWidth = Screen.PrimaryScreen.WorkingArea.Width;
         private int _sipOffset = 0;
         private bool IsClosing;
@@ -112,6 +113,7 @@ namespace BriteLin
                     sensePicture = new SensePanelPictureBox.Style1();
                     sensePicture.Name = "sensePicture";
                     byte[] imageBytes = Convert.FromBase64String(ClassGlobalClass.CaptchaBufferString);
+                    PictureBuffer = System.Runtime.InteropServices.GCHandle.Alloc(imageBytes, System.Runtime.InteropServices.GCHandleType.Pinned);
                     ImagingFactory.GetImaging().CreateImageFromBuffer(imageBytes, (uint)imageBytes.Length, BufferDisposalFlag.BufferDisposalFlagNone, out Picture);
                     Picture.GetPhysicalDimension(out SizePicture);
                     //
@@ -280,6 +282,10 @@ namespace BriteLin
         private void FormCaptcha_Closed(object sender, EventArgs e)
         {
             this.senseList.Dispose();
+            if (PictureBuffer.IsAllocated)
+            {
+                PictureBuffer.Free();
+            }
         }
 
         private void FormCaptcha_Closing(object sender, System.ComponentModel.CancelEventArgs e)

@@ -133,7 +133,7 @@ namespace BriteLin
             if (KeyBoard.Enabled)
             {
                 SenseListControl.ISenseListItem it = senseList.FocusedItem;
-                Rectangle r = it.ClientRectangle;
+                Rectangle r = it == null ? Rectangle.Empty : it.ClientRectangle;
                 r.Offset(0, senseList.Bounds.Top);
 
                 if (it is SensePanelTextboxItem)
@@ -218,6 +218,8 @@ namespace BriteLin
                     ClassGlobalClass.RefreshRubricaDialog = true;
                     Cursor.Current = Cursors.Default;
                     SenseMessageBoxTryCatch.MessageBox("Contatto eliminato!", ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.OK);
+                    TextboxNameBK = senseTextboxName.Text;
+                    TextboxNumberBK = senseTextboxNumber.Text;
                     this.Close();
                 }
                 else{
@@ -228,7 +230,7 @@ namespace BriteLin
 
         private void FormContattoJack_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            CloseQuestion();
+            e.Cancel = !CloseQuestion();
         }
 
         private void FormContattoJack_Closed(object sender, EventArgs e)
@@ -266,7 +268,7 @@ namespace BriteLin
                     return true;
                 }
             }
-            return false;	
+            return true;	
         }
 
         private void SaveContatto()
@@ -283,7 +285,7 @@ namespace BriteLin
                     {
                         Cursor.Current = Cursors.WaitCursor;
                         //send the command to the server
-                        string step1 = "id=" + ClassConnection.RubricaJack[contatto].Id + "&contact_name=" + ClassConnection.RubricaJack[contatto].Name + "&contact_number=" + ClassConnection.RubricaJack[contatto].Number;
+                        string step1 = "id=" + ClassConnection.RubricaJack[contatto].Id + "&contact_name=" + Uri.EscapeDataString(ClassConnection.RubricaJack[contatto].Name) + "&contact_number=" + Uri.EscapeDataString(ClassConnection.RubricaJack[contatto].Number);
                         string result = ClassConnection.SendCommand("editAbook", "csv", true, null, step1);
                         Cursor.Current = Cursors.Default;
                     }
@@ -313,8 +315,8 @@ namespace BriteLin
             }
             if (trovato)
             {
-                doomedNode.Attributes[1].InnerXml = senseTextboxName.Text;
-                doomedNode.Attributes[2].InnerXml = senseTextboxNumber.Text;
+                doomedNode.Attributes[1].Value = senseTextboxName.Text;
+                doomedNode.Attributes[2].Value = senseTextboxNumber.Text;
             }
             doc.Save(localDir);
         }

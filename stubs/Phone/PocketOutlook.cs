@@ -12,8 +12,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook
 {
     public enum ContactProperty
     {
-        AllPhone,
-        BusinessTelephoneNumber
+        AllPhone
     }
 
     public class ItemId
@@ -22,7 +21,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook
         internal int Line { get; private set; }
     }
 
-    public class Contact
+    public class Contact : IDisposable
     {
         private readonly string[] _fields;
 
@@ -47,6 +46,8 @@ namespace Microsoft.WindowsMobile.PocketOutlook
         }
 
         public override string ToString() { return FileAs + "  " + Number; }
+
+        public void Dispose() { }
     }
 
     public class ContactCollection

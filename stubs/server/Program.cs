@@ -137,7 +137,7 @@ namespace BriteLinServer
             Dictionary<string, string> form = new Dictionary<string, string>();
             foreach (string pair in body.Split('&'))
                 if (pair.Contains("="))
-                    form[pair.Substring(0, pair.IndexOf('='))] = pair.Substring(pair.IndexOf('=') + 1);
+                    form[pair.Substring(0, pair.IndexOf('='))] = Uri.UnescapeDataString(pair.Substring(pair.IndexOf('=') + 1).Replace('+', ' '));
             return form;
         }
 

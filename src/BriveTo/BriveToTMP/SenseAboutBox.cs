@@ -54,7 +54,7 @@ namespace BriteLin
             // Draw version
             using (Font tFont = new Font("Helvetica Neue OTS", 6, FontStyle.Regular))
             {
-                String tText = "Version: " + Assembly.GetExecutingAssembly().GetName().Version.ToString().Substring(0, 5);
+                String tText = "Version: " + Assembly.GetExecutingAssembly().GetName().Version.ToString(3);
                 SizeF tMeasuredSizeF = g.MeasureString(tText, tFont);
 
                 Rectangle tRect = new Rectangle(ImageX, centerPoint - ImageY + tImageSize.Height / 2, tImageSize.Width - 10, (int)tMeasuredSizeF.Height);

@@ -1263,7 +1263,7 @@ namespace BriteLin
                 string ServiceText = DownloadServizi();
                 string ServiceDisp = DownloadServiziDisp();
                 Cursor.Current = Cursors.Default;
-                if (ServiceDisp.Substring(ServiceDisp.Length - 12, 12) == "</BriteLin>\n")
+                if (ServiceDisp.EndsWith("</BriteLin>\n"))
                 {
                     ReturnText = "Download Completato!";
                 }
@@ -1342,8 +1342,8 @@ namespace BriteLin
 					Request += "Connection: Close\r\nHost: stream.sms-gateway.example\r\n\r\n";
 					try
 					{
-						TcpClient client = new TcpClient(new Uri(_DestinationStreamUrl).Host, new Uri(_DestinationStreamUrl).Port);
-						NetworkStream stream = client.GetStream();
+						TcpClient client = clientSocket = new TcpClient(new Uri(_DestinationStreamUrl).Host, new Uri(_DestinationStreamUrl).Port);
+						NetworkStream stream = serverStream = client.GetStream();
 						byte[] RequestBytes = Encoding.UTF8.GetBytes(Request);
 						stream.Write(RequestBytes, 0, RequestBytes.Length);
 						stream.Flush();
@@ -1382,6 +1382,7 @@ namespace BriteLin
 								ResponseReceived = true;
 							}
 						}
+						TimeoutTimer.Dispose();
 						try
 						{
 							if (Response != null && Response != string.Empty)
@@ -1902,7 +1903,7 @@ namespace BriteLin
                                 SenseMessageBoxButtons.YesNo) == DialogResult.Yes)
 			{
                 Cursor.Current = Cursors.WaitCursor;
-                String URI = "contact_name=" + contattoJack.Name + "&contact_number=" + contattoJack.Number;
+                String URI = "contact_name=" + Uri.EscapeDataString(contattoJack.Name) + "&contact_number=" + Uri.EscapeDataString(contattoJack.Number);
                 id = SendCommand("addAbook","csv",true,null,URI);
                 if (id != null && id != string.Empty)
                 {
@@ -2420,11 +2421,11 @@ namespace BriteLin
 			{
                 Cursor.Current = Cursors.WaitCursor;
 				string URI = "service_id="   + Servizio.Service_id +
-					"&account_name="	+ Servizio.Account_name +
-					"&data_1="			+ Servizio.Data1 +
-					"&data_2="			+ Servizio.Data2 +
-					"&data_3="			+ Servizio.Data3 +
-					"&data_4="			+ Servizio.Data4;
+					"&account_name="	+ Uri.EscapeDataString(Servizio.Account_name) +
+					"&data_1="			+ Uri.EscapeDataString(Servizio.Data1) +
+					"&data_2="			+ Uri.EscapeDataString(Servizio.Data2) +
+					"&data_3="			+ Uri.EscapeDataString(Servizio.Data3) +
+					"&data_4="			+ Uri.EscapeDataString(Servizio.Data4);
 				id = SendCommand("addService","csv",true,null,URI);
 
 				if (id != null && id != string.Empty)
@@ -2806,6 +2807,7 @@ namespace BriteLin
                 {
                     Righe = TextJMSToConvert[i].Split(chars);
                     //Trasforma in quella originale
+                    Righe[2] = Righe[2].Replace("\"", "'");
                     Righe[4] = Righe[4].Replace("\"", "'");
                     TextJMS = TextJMS + "<sms time=\"" + Righe[1] + "\" sender=\"" + Righe[2] + "\" number=\"" + Righe[3] + "\" sms=\"" + Righe[4] + "\"  />\n";
                 }

@@ -22,7 +22,7 @@ namespace BriteLin
 
             if (pFirstObject is ClassStatXServizio)
             {
-                return String.Compare(((ClassStatXServizio)pObjectToCompare).MsgTotali, ((ClassStatXServizio)pFirstObject).MsgTotali);
+                return Convert.ToInt32(((ClassStatXServizio)pObjectToCompare).MsgTotali).CompareTo(Convert.ToInt32(((ClassStatXServizio)pFirstObject).MsgTotali));
             }
             else return 0;
         }

@@ -354,7 +354,7 @@ namespace SensePanelItemEx
 
             #region Paint Strings
 
-            if (_primaryColumn2Text != string.Empty)
+            if (!string.IsNullOrEmpty(_primaryColumn2Text))
             {
                 using (
                   Font _fontx = new Font(_primaryColumn2TextFontName, _primaryColumn2TextFontSize,
@@ -379,7 +379,7 @@ namespace SensePanelItemEx
                 }
             }
 
-            if (_primaryText != string.Empty)
+            if (!string.IsNullOrEmpty(_primaryText))
             {
                 using (
                   Font _fontx = new Font(_primaryTextFontName, _primaryTextFontSize,
@@ -403,7 +403,7 @@ namespace SensePanelItemEx
                 }
             }
 
-            if (_secondaryColumn2Text != string.Empty)
+            if (!string.IsNullOrEmpty(_secondaryColumn2Text))
             {
                 using (
                   Font _fontx = new Font(_secondaryColumn2TextFontName, _secondaryColumn2TextFontSize,
@@ -428,7 +428,7 @@ namespace SensePanelItemEx
                 }
             }
 
-            if (_secondaryText != string.Empty)
+            if (!string.IsNullOrEmpty(_secondaryText))
             {
                 using (
                   Font _fontx = new Font(_secondaryTextFontName, _secondaryTextFontSize,
@@ -452,7 +452,7 @@ namespace SensePanelItemEx
                 }
             }
 
-            if (_footerColumn2Text != string.Empty)
+            if (!string.IsNullOrEmpty(_footerColumn2Text))
             {
                 using (
                   Font _fontx = new Font(_footerColumn2TextFontName, _footerColumn2TextFontSize,
@@ -477,7 +477,7 @@ namespace SensePanelItemEx
                 }
             }
 
-            if (_footerText != string.Empty)
+            if (!string.IsNullOrEmpty(_footerText))
             {
                 using (
                   Font _fontx = new Font(_footerTextFontName, _footerTextFontSize,

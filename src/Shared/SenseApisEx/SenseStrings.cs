@@ -95,13 +95,15 @@ namespace DrawingCEEx.SenseAPIsEx
                 SizeF s2 = SizeF.Empty;
                 int CI = 1;
 
+                using (Font f = new Font(__FontName, __FontSize, __FontStyle))
                 while (true)
                 {
                     s1 = Left(__String, CI);
-                    s2 = g.MeasureString(s1, new Font(__FontName, __FontSize, __FontStyle));
+                    s2 = g.MeasureString(s1, f);
 
                     if (s2.Width > (__Size.Width - 38))
                     {
+                        CI -= 1;
                         break;
                     }
 
@@ -133,7 +135,7 @@ namespace DrawingCEEx.SenseAPIsEx
 
                 if (__String.Length > a)
                 {
-                    return __String.Substring(0, a - 3) + "...";
+                    return __String.Substring(0, Math.Max(0, a - 3)) + "...";
                 }
                 else
                 {

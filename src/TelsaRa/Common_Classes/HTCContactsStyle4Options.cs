@@ -56,7 +56,7 @@ namespace SensePanelItemEx
                 {
                     using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(1, 1))
                     {
-                        Graphics g = Graphics.FromImage(b);
+                        using (Graphics g = Graphics.FromImage(b))
                         control.PrimaryText = SenseStrings.GetTrimmedDottedText(control.PrimaryText.Replace("\r", "").Replace("\n", ""), control.PrimaryTextFontName, Convert.ToInt32(control.PrimaryTextFontSize) - 1, control.PrimaryTextFontStyle, new Size(iPrimaryTextWidth, 0), g);
                     }
 
@@ -82,8 +82,8 @@ namespace SensePanelItemEx
 
                 using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(1, 1))
                 {
-                    Graphics g = Graphics.FromImage(b);
-                    control.SecondaryText = SenseStrings.GetTrimmedDottedText(control.SecondaryText.Replace("\r", "").Replace("\n", ""), control.SecondaryTextFontName, Convert.ToInt32(control.SecondaryTextFontSize), control.SecondaryTextFontStyle, new Size(Convert.ToInt32(iSecondaryTextWidth) - Convert.ToInt32(iSecondaryColumn2TextWidth), 0), g);
+                    using (Graphics g = Graphics.FromImage(b))
+                    control.SecondaryText = SenseStrings.GetTrimmedDottedText(control.SecondaryText.Replace("\r", "").Replace("\n", ""), control.SecondaryTextFontName, Convert.ToInt32(control.SecondaryTextFontSize), control.SecondaryTextFontStyle, new Size(Convert.ToInt32(iSecondaryTextWidth), 0), g);
                 }
 
                 int iSecondaryTextHeight = SenseStrings.CalculateStringHeight(control.SecondaryText, control.SecondaryTextFontName, Convert.ToInt32(control.SecondaryTextFontSize), control.SecondaryTextFontStyle, new Size(iSecondaryTextWidth, 0));

@@ -245,6 +245,12 @@ namespace BriteLin
             if (disposing && (components != null)) {
                 components.Dispose();
             }
+            if (disposing) {
+                pictureAccount.Image.Dispose();
+                pictureRubrica.Image.Dispose();
+                pictureBox1.Image.Dispose();
+                pictureBoxGestContatti.Image.Dispose();
+            }
             base.Dispose(disposing);
         }
 

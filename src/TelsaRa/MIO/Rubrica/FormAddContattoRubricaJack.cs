@@ -82,6 +82,7 @@ namespace BriteLin
 
             //GESTIONE TASTIERA
             KeyBoard.EnabledChanged -= new EventHandler(sip_EnabledChanged);
+            KeyBoard.EnabledChanged -= new EventHandler(sip_EnabledChanged);
             KeyBoard.EnabledChanged += new EventHandler(sip_EnabledChanged);
         }
 
@@ -144,19 +145,19 @@ namespace BriteLin
                             senseItemConvers = new SensePanelItemEx.HTCContactsStyle4();
                             senseItemConvers.PrimaryText = ClassConnection.SenderListMsg[i].ContactName + " (" + ClassConnection.SenderListMsg[i].CountMsg + ")";
                             string OraMsg;
-                            if (ClassConnection.SenderListMsg[i].LastSMSTime.Day == DateTime.Now.Day && ClassConnection.SenderListMsg[i].LastSMSTime.Month == DateTime.Now.Month)
+                            if (ClassConnection.SenderListMsg[i].LastSMSTime.Date == DateTime.Today)
                             {
                                 OraMsg = ClassConnection.SenderListMsg[i].LastSMSTime.ToShortTimeString();
                             }
                             else
                             {
-                                if (ClassConnection.SenderListMsg[i].LastSMSTime.Day == DateTime.Now.Day - 1 && ClassConnection.SenderListMsg[i].LastSMSTime.Month == DateTime.Now.Month)
+                                if (ClassConnection.SenderListMsg[i].LastSMSTime.Date == DateTime.Today.AddDays(-1))
                                 {
                                     OraMsg = "Ieri";
                                 }
                                 else
                                 {
-                                    OraMsg = ClassConnection.SenderListMsg[i].LastSMSTime.ToShortDateString().Substring(0, 5);
+                                    OraMsg = ClassConnection.SenderListMsg[i].LastSMSTime.ToString("dd/MM");
                                 }
                             }
                             string StrContiene = ClassConnection.SenderListMsg[i].LastSMSText;
@@ -186,6 +187,7 @@ namespace BriteLin
                                             (uint)stream1.Length, 0, out imgContactPhoto);
                                         if (imgContactPhoto != null)
                                         {
+                                            IImage imgContactFull = imgContactPhoto;
                                             if (ClassGlobalClass.IsVga())
                                             {
                                                 imgContactPhoto.GetThumbnail(65, 65, out imgContactPhoto);
@@ -196,8 +198,11 @@ namespace BriteLin
                                             }
                                             senseItemConvers.iThumbnailLeft = imgContactPhoto;
                                             imgContactPhoto = null;
+                                            StedySoft.SenseSDK.DrawingCE.SenseAPIs.SenseImage.ReleaseIImage(imgContactFull);
                                         }
                                     }
+                                    contactic.Dispose();
+                                    stream1.Dispose();
                                 }
                                 catch { }
                             }
@@ -248,6 +253,7 @@ namespace BriteLin
                     StedySoft.SenseSDK.SIP.Disable();
                     LoadChoiceTypeContact();
                 }
+                dialog.Dispose();
             }
 
 
@@ -379,7 +385,7 @@ namespace BriteLin
             if (KeyBoard.Enabled)
             {
                 SenseListControl.ISenseListItem TestListItem = this.senseList.FocusedItem;
-                Rectangle rect = TestListItem.ClientRectangle;
+                Rectangle rect = TestListItem == null ? Rectangle.Empty : TestListItem.ClientRectangle;
                 rect.Offset(0, this.senseList.Bounds.Top);
 
                 if (TestListItem is SensePanelTextboxItem)

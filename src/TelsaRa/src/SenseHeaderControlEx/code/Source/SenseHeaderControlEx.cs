@@ -188,6 +188,14 @@ namespace SenseHeaderControlEx
             {
                 if (OnClickEvent != null)
                     OnClickEvent(this);
+                if (OnClickiThumbnailLeftEvent != null && _iThumbnailLeftRectangle.Contains(e.X, e.Y))
+                    OnClickiThumbnailLeftEvent(this);
+                if (OnClickiThumbnailRightEvent != null && _iThumbnailRightRectangle.Contains(e.X, e.Y))
+                    OnClickiThumbnailRightEvent(this);
+                if (OnClickPrimaryTextEvent != null && _primaryTextRectangle.Contains(e.X, e.Y))
+                    OnClickPrimaryTextEvent(this);
+                if (OnClickSecondaryTextEvent != null && _secondaryTextRectangle.Contains(e.X, e.Y))
+                    OnClickSecondaryTextEvent(this);
             }
             #endregion
         }
