@@ -102,8 +102,10 @@ namespace BriteLin.Tests
         }
 
         [Fact]
-        public void ScaricaJmsDownloadsTheQueueIntoTheList()
+        public void ScaricaJmsDownloadsTheQueueIntoTheListOrGivesUpOnASilentServer()
         {
+            _server.Restart(data => File.WriteAllText(Path.Combine(data, "users.xml"),
+                File.ReadAllText(Path.Combine(data, "users.xml")).Replace("name=\"Anna Neri\"", "name=\"Anna &quot;Nina&quot; Neri\"")));
             JmsFromAnna("Ci sei stasera?");
             string[] rows = null;
             Action<Form> download = f =>
@@ -116,8 +118,19 @@ namespace BriteLin.Tests
             Ui.Run(() => new FormMain().ShowDialog(), download, "OK", "OK");
 
             Assert.Equal(new[] { "E' stato scaricato 1 nuovo JMS.", "Nessun nuovo JMS scaricato!" }, Ui.Messages.Skip(Ui.Messages.Count - 2));
-            Assert.Contains("Anna Neri (1)", rows);
+            Assert.Contains("Anna 'Nina' Neri (1)", rows);
             Assert.Contains("Ci sei stasera?", File.ReadAllText(Phone.Config("Messages.xml")));
+
+            ClassConnection.gMaxTimeForSendCommand = "2";
+            _server.Restart(data =>
+            {
+                System.Net.Sockets.TcpListener silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 80);
+                silent.Start();
+                System.Threading.Tasks.Task<string> queue = System.Threading.Tasks.Task.Run(() => ClassConnection.GetNewJMS());
+                Assert.True(queue.Wait(15000), "the download waits for ever");
+                silent.Stop();
+                Assert.Equal("Errore connessione", queue.Result);
+            });
         }
 
         [Fact]
@@ -202,6 +215,7 @@ namespace BriteLin.Tests
                 Forms.Choose(f, 2, "Si");
                 Forms.Choose(f, 3, "Si");
                 Forms.Type(f, 2, "20");
+                Forms.Rows(f).OfType<StedySoft.SenseSDK.SensePanelTextboxItem>().Single(t => t.LabelText.StartsWith("Timeout")).Text = "1,200";
                 Forms.Menu(f, "Indietro");
                 Forms.Menu(f, "Salva");
                 Forms.Menu(f, "Indietro");
@@ -214,6 +228,7 @@ namespace BriteLin.Tests
             string account = File.ReadAllText(Phone.Config("Account.xml"));
             Assert.Contains("<CheckNewSMS>1</CheckNewSMS>", account);
             Assert.Contains("<MaxLoadMsg>20</MaxLoadMsg>", account);
+            Assert.Equal(1200, Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Comm\ConnMgr\Planner\Settings").GetValue("CacheTime"));
         }
 
         [Fact]

@@ -43,6 +43,7 @@ namespace BriteLin.Tests
             string[] bubbles = null;
             Action<Form> reply = f =>
             {
+                Forms.Keyboard(f);
                 Forms.Choose(f, 0, "Servizio JMS");
                 Forms.Type(f, 0, "Ti rispondo subito");
                 Forms.Menu(f, "Invia");
@@ -163,6 +164,8 @@ namespace BriteLin.Tests
         {
             ClassConnection.SaveMultiContact(0, "Paolo", "none",
                 new System.Collections.ArrayList { "Paolo ufficio§5550100042§0" }, new System.Collections.ArrayList { "300§Paolo ufficio§5550100042" });
+            ClassConnection.SaveMultiContact(0, "", "none",
+                new System.Collections.ArrayList { "Senza nome§5550100099§0" }, new System.Collections.ArrayList { "300§Senza nome§5550100099" });
             ClassConnection.multiContactsLoaded = false;
             Action<Form> compose = f =>
             {
@@ -200,7 +203,7 @@ namespace BriteLin.Tests
                 Forms.Menu(f, "Indietro");
                 Forms.Menu(f, "Salva");
             };
-            Action<Form> rename = f => { Forms.Type(f, 0, "Mario R."); Forms.Menu(f, "Salva"); };
+            Action<Form> rename = f => { Forms.Type(f, 0, "Mario R."); Forms.Tap(f, "Gestisci servizi di risposta.."); Forms.Menu(f, "Indietro"); Forms.Menu(f, "Salva"); };
             Action<Form> delete = f => Forms.Menu(f, "Elimina il Multicontatto");
             string[] names = null;
             Action<Form> multicontacts = f =>
@@ -243,7 +246,7 @@ namespace BriteLin.Tests
         {
             Action<bool> firma = on => Ui.Run(() => new FormImpostazioni().ShowDialog(),
                 (Action<Form>)(f => { Forms.Menu(f, "Firma"); Forms.Menu(f, "Indietro"); }),
-                (Action<Form>)(f => { Forms.Type(f, 0, "Mario"); if (on) Forms.Tap(f, "Rispondi"); Forms.Menu(f, "Salva"); }), "OK");
+                (Action<Form>)(f => { Forms.Keyboard(f); Forms.Type(f, 0, "Mario"); if (on) Forms.Tap(f, "Rispondi"); Forms.Menu(f, "Salva"); }), "OK");
             Action<Form> reply = f =>
             {
                 Forms.Choose(f, 0, "Servizio JMS");
@@ -280,6 +283,26 @@ namespace BriteLin.Tests
             Assert.Equal(new[] { "Messaggi totali inviati 3", "Messaggi inviati nel mese corrente 3", "Messaggi inviati oggi 3" }, rows.Skip(1).Take(3));
             Assert.Equal(new[] { "Servizio JMS", "Messaggi totali inviati 2", "Messaggi inviati nel mese corrente 2", "Messaggi inviati oggi 2",
                 "Servizio SMS", "Messaggi totali inviati 1", "Messaggi inviati nel mese corrente 1", "Messaggi inviati oggi 1" }, rows.Skip(6));
+
+            string file = Phone.Config("Statistics.xml");
+            File.WriteAllText(file, File.ReadAllText(file).Replace("Totali=\"1\"", "Totali=\"10\""));
+            Ui.Run(() => new FormStatistiche().ShowDialog(), statistics);
+            Assert.Equal(new[] { "Servizio SMS", "Messaggi totali inviati 10" }, rows.Skip(6).Take(2));
+        }
+
+        [Fact]
+        public void ServiceMissingFromTheAvailableServicesOpensInConversationAndNewMessage()
+        {
+            string providers = Phone.Config("Providers.xml");
+            File.WriteAllLines(providers, File.ReadAllLines(providers).Where(l => !l.Contains("name=\"Wind\"")));
+            Luca();
+            string[] shown = new string[3];
+            Ui.Run(() => new FormConversazione().ShowDialog(), (Action<Form>)(f => { shown[0] = Ui.All(f).OfType<ComboBox>().First().Text; Forms.Menu(f, "Indietro"); }));
+            Action<Form> choose = f => { Forms.Choose(f, 0, "Wind mio"); shown[1] = Ui.All(f).OfType<ComboBox>().First().Text; Forms.Menu(f, "Indietro"); };
+            Action<Form> reopened = f => { shown[2] = Ui.All(f).OfType<ComboBox>().First().Text; Forms.Menu(f, "Indietro"); };
+            Ui.Run(() => new FormNewMessage().ShowDialog(), choose);
+            Ui.Run(() => new FormNewMessage().ShowDialog(), reopened);
+            Assert.Equal(new[] { "Wind mio", "Wind mio", "Wind mio" }, shown);
         }
     }
 }

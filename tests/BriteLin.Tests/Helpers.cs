@@ -52,6 +52,7 @@ namespace BriteLin.Tests
             ClassConnection.RubricaJack = new ClassContattoJack[1];
             ClassConnection.ElencoServizi = new ClassServizio[100];
             ClassConnection.ElencoServiziDisp = new ClassServizioDisp[5000];
+            ClassGlobalClass.LastServiceUsed = null;
             foreach (System.Reflection.PropertyInfo setting in typeof(ClassConnection).GetProperties(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public))
                 if (setting.Name.StartsWith("g") && setting.PropertyType == typeof(string) && setting.CanWrite)
                     setting.SetValue(null, null, null);
@@ -324,6 +325,16 @@ namespace BriteLin.Tests
                 then();
             };
             wait.Start();
+        }
+
+        /// <summary>The user opens the phone's soft keyboard, with no row focused, and closes it again.</summary>
+        public static void Keyboard(Form form)
+        {
+            Microsoft.WindowsCE.Forms.InputPanel keyboard = (Microsoft.WindowsCE.Forms.InputPanel)form.GetType()
+                .GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .First(f => f.FieldType == typeof(Microsoft.WindowsCE.Forms.InputPanel)).GetValue(form);
+            keyboard.Enabled = true;
+            keyboard.Enabled = false;
         }
 
         /// <summary>Types into the n-th text box of the form's list.</summary>

@@ -73,7 +73,15 @@ namespace BriteLin.Tests
             ClassConnection.GetRubricaFromXML();
             ClassConnection.contattoJackSelected = Array.FindIndex(ClassConnection.RubricaJack, c => c != null && c.Name == "Luca Verdi");
 
-            Ui.Run(() => new FormContattoJack().ShowDialog(), (Action<Form>)(f => { Forms.Type(f, 0, "Luca Verdi Jr"); Forms.Menu(f, "Indietro"); }), "Yes", "Yes");
+            Action<Form> edit = f =>
+            {
+                Forms.Type(f, 0, "");
+                Forms.Menu(f, "Indietro");
+                Forms.Type(f, 0, "Luca Verdi Jr");
+                Forms.Menu(f, "Indietro");
+            };
+            Ui.Run(() => new FormContattoJack().ShowDialog(), edit, "Yes", "OK", "Yes", "Yes");
+            Assert.Contains("Il nome non può essere vuoto!", Ui.Messages);
             Assert.Contains("name=\"Luca Verdi Jr\"", _server.State("users.xml"));
             Assert.Contains("Luca Verdi Jr", File.ReadAllText(Phone.Config("Abook.xml")));
 
@@ -91,6 +99,7 @@ namespace BriteLin.Tests
             ClassConnection.DownloadServiziDisp();
             Action<Form> add = f =>
             {
+                Forms.Keyboard(f);
                 Forms.Tap(f, "Skebby");
                 Forms.Type(f, 0, "Skebby lavoro");
                 Forms.Type(f, 1, "mr");
@@ -115,11 +124,11 @@ namespace BriteLin.Tests
             ClassConnection.GetServiziFromXML();
             ClassConnection.servizioSelected = Array.FindIndex(ClassConnection.ElencoServizi, s => s != null && s.Account_name == "Wind mio");
 
-            Ui.Run(() => new FormServizio().ShowDialog(), (Action<Form>)(f => { Forms.Type(f, 0, "Wind casa"); Forms.Menu(f, "Indietro"); }), "Yes", "Yes");
+            Ui.Run(() => new FormServizio().ShowDialog(), (Action<Form>)(f => { Forms.Keyboard(f); Forms.Type(f, 0, "Wind casa"); Forms.Menu(f, "Indietro"); }), "Yes", "Yes");
             Assert.Contains("account_name=\"Wind casa\"", _server.State("users.xml"));
 
             ClassConnection.GetServiziFromXML();
-            Ui.Run(() => new FormServizio().ShowDialog(), (Action<Form>)(f => Forms.Menu(f, "Elimina servizio")), "Yes", "Yes", "OK");
+            Ui.Run(() => new FormServizio().ShowDialog(), (Action<Form>)(f => { Forms.Type(f, 0, "Altro nome"); Forms.Menu(f, "Elimina servizio"); }), "Yes", "Yes", "OK");
             Assert.DoesNotContain("Wind casa", _server.State("users.xml"));
             Assert.DoesNotContain("Wind casa", File.ReadAllText(Phone.Config("Services.xml")));
         }
