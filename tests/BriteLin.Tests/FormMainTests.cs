@@ -77,15 +77,16 @@ namespace BriteLin.Tests
         public void ListShowsConversationsNewestFirstAndOpensTheTappedOne()
         {
             Mario("<sms time=\"2026-12-01 10:00:00\" sender=\"Anna Neri\" number=\"5550100002\" sms=\"Prima\" New=\"1\" />\n" +
-                "<sms time=\"2026-12-03 10:00:00\" sender=\"Paolo\" number=\"5550100042\" sms=\"Dopo\" New=\"1\" />\n", "1");
+                "<sms time=\"2026-12-03 10:00:00\" sender=\"Paolo\" number=\"5550100042\" sms=\"Ci vediamo domani alle otto davanti al cinema\" New=\"1\" />\n", "1");
             Phone.Write(Phone.Config("Send.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<SendMessages>\n" +
                 "<sms time=\"01/12/26 09:00:00\" receiver=\"Mario Rossi\" number=\"3331234567\" sms=\"Risposta JMS\" SendType=\"1\" Type=\"Servizio JMS\" />\n</SendMessages>\n");
             string[] rows = null;
-            string last = null, opened = null;
+            string last = null, paolo = null, opened = null;
             Action<Form> tap = f =>
             {
                 rows = Conversations(f);
                 last = Forms.Rows(f).OfType<HTCContactsStyle4>().Single(r => r.PrimaryText == "Mario Rossi (2)").SecondaryText;
+                paolo = Forms.Rows(f).OfType<HTCContactsStyle4>().Single(r => r.PrimaryText == "Paolo (1)").SecondaryText;
                 Forms.Tap(f, "Anna Neri");
                 f.Close();
             };
@@ -98,6 +99,7 @@ namespace BriteLin.Tests
 
             Assert.Equal(new[] { "Luca Verdi (1)", "Giulia Bianchi (1)", "Mario Rossi (2)", "Paolo (1)", "Anna Neri (1)" }, rows);
             Assert.Equal("Ciao, ci vediamo stasera?", last);
+            Assert.Equal("Ci vediamo domani alle otto davanti al cinema", paolo);
             Assert.Equal("Anna Neri (1)", opened);
         }
 
