@@ -82,7 +82,6 @@ namespace BriteLin
 
             //GESTIONE TASTIERA
             KeyBoard.EnabledChanged -= new EventHandler(sip_EnabledChanged);
-            KeyBoard.EnabledChanged -= new EventHandler(sip_EnabledChanged);
             KeyBoard.EnabledChanged += new EventHandler(sip_EnabledChanged);
         }
 
