@@ -4707,7 +4707,7 @@ namespace BriteLin
 			bIncoming = !(0 == (int)args.NewValue);
 			if (bIncoming)
 			{
-				if (((string)SystemState.PhoneLastIncomingCallerNumber).Contains("0299999999"))
+				if (SystemState.PhoneLastIncomingCallerNumber.Contains("0299999999"))
 				{
 					ClassDropCall.Drop();
 					System.Threading.Thread.Sleep(200);
@@ -4718,9 +4718,9 @@ namespace BriteLin
 			{
                 bIgnoring = !bTalking;
                 NewJMSDownloaded = false;
-                if (((string)SystemState.PhoneLastIncomingCallerNumber) != null)
+                if (SystemState.PhoneLastIncomingCallerNumber != null)
                 {
-                    string TmpStr = ((string)SystemState.PhoneLastIncomingCallerNumber);
+                    string TmpStr = SystemState.PhoneLastIncomingCallerNumber;
                     if (TmpStr.Contains("0299999999"))
                     {
                         if (gSquilloJackOption != "2" && gSquilloJackOption != "1")

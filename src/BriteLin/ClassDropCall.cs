@@ -8,8 +8,8 @@ namespace BriteLin
         /// <summary>Chiude la chiamata in arrivo premendo il tasto di fine chiamata</summary>
         public static void Drop()
         {
-            MyRef.keybd_event(VK_TEND, 0, 0, 0);
-            MyRef.keybd_event(VK_TEND, 0, KEYEVENTF_KEYUP, 0);
+            ClassKeyboard.keybd_event(VK_TEND, 0, 0, 0);
+            ClassKeyboard.keybd_event(VK_TEND, 0, KEYEVENTF_KEYUP, 0);
         }
     }
 }
