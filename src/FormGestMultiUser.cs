@@ -663,15 +663,15 @@ namespace BriteLin {
                             name_tmp = SensePanelInsertNumber.Text;
                         }
 
-                        int split = 0;
+                        int idx = 0;
                         bool trovato = false;
-                        while (split <= ClassConnection.MultiContacts.GetUpperBound(0) & trovato == false) {
+                        while (idx <= ClassConnection.MultiContacts.GetUpperBound(0) & trovato == false) {
                             string nomeMulticontatto = "";
-                            if (ClassConnection.MultiContacts[split] != null && ClassConnection.MultiContacts[split].SearchContact(name_tmp, SensePanelInsertNumber.Text, out nomeMulticontatto)) {
+                            if (ClassConnection.MultiContacts[idx] != null && ClassConnection.MultiContacts[idx].SearchContact(name_tmp, SensePanelInsertNumber.Text, out nomeMulticontatto)) {
                                 trovato = true;
-                                SenseMessageBoxTryCatch.MessageBox("Il numero inserito esiste già in un multicontatto!\n" + ClassConnection.MultiContacts[split].name, ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.OK);
+                                SenseMessageBoxTryCatch.MessageBox("Il numero inserito esiste già in un multicontatto!\n" + ClassConnection.MultiContacts[idx].name, ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.OK);
                             }
-                            split += 1;
+                            idx += 1;
                         }
                         if (!trovato) {
                             AddContactToArray(name_tmp, SensePanelInsertNumber.Text);
@@ -896,7 +896,7 @@ namespace BriteLin {
                 myChooseContactDialog.RequiredProperties = new ContactProperty[1] { ContactProperty.AllPhone };
                 DialogResult Result = myChooseContactDialog.ShowDialog();
                 if (Result == DialogResult.OK) {
-                    Microsoft.WindowsMobile.PocketOutlook.Contact gettedContact = (Contact)myChooseContactDialog.SelectedContact;
+                    Microsoft.WindowsMobile.PocketOutlook.Contact gettedContact = myChooseContactDialog.SelectedContact;
                     AddContactToArray(gettedContact.FileAs, myChooseContactDialog.SelectedPropertyValue);
                     myChooseContactDialog.Dispose();
                     SIP.Disable();

@@ -177,8 +177,8 @@ namespace BriteLin
                         {
                             Cursor.Current = Cursors.WaitCursor;
                             //send the command to the server
-                            string step1 = "ids=" + ClassConnection.RubricaJack[contatto].Id;
-                            string result = ClassConnection.SendCommand("delAbook", "csv", true, null, step1);
+                            string URI = "ids=" + ClassConnection.RubricaJack[contatto].Id;
+                            string result = ClassConnection.SendCommand("delAbook", "csv", true, null, URI);
                             Cursor.Current = Cursors.Default;
                         }
                     }
@@ -285,8 +285,8 @@ namespace BriteLin
                     {
                         Cursor.Current = Cursors.WaitCursor;
                         //send the command to the server
-                        string step1 = "id=" + ClassConnection.RubricaJack[contatto].Id + "&contact_name=" + Uri.EscapeDataString(ClassConnection.RubricaJack[contatto].Name) + "&contact_number=" + Uri.EscapeDataString(ClassConnection.RubricaJack[contatto].Number);
-                        string result = ClassConnection.SendCommand("editAbook", "csv", true, null, step1);
+                        string URI = "id=" + ClassConnection.RubricaJack[contatto].Id + "&contact_name=" + Uri.EscapeDataString(ClassConnection.RubricaJack[contatto].Name) + "&contact_number=" + Uri.EscapeDataString(ClassConnection.RubricaJack[contatto].Number);
+                        string result = ClassConnection.SendCommand("editAbook", "csv", true, null, URI);
                         Cursor.Current = Cursors.Default;
                     }
                 }

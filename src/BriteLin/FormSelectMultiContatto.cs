@@ -523,18 +523,18 @@ namespace BriteLin
                                 senseItemServiceChild.PrimaryText = ClassConnection.ElencoServizi[a].Account_name;
                                 senseItemServiceChild.SecondaryText = "Contatto:";
                                 senseItemServiceChild.ShowSeparator = false;
-                                senseItemServiceChild.Height = (int)Math.Round((double)senseItemServiceChild.Height / 1.07);
+                                senseItemServiceChild.Height = (int)Math.Round(senseItemServiceChild.Height / 1.07);
                                 SenseListChooseServices.AddItem(senseItemServiceChild);
 
                                 SenseComboContactXServizi = new SensePanelComboItem();
                                 SenseComboContactXServizi.Name = ClassConnection.ElencoServizi[a].Account_id;
                                 SenseComboContactXServizi.OnSelectedIndexChanged += new SensePanelComboItem.SelectedIndexChangedEventHandler(SenseComboContactXServizi_OnSelectedIndexChanged);
-                                SenseComboContactXServizi.Height = (int)Math.Round((double)SenseComboContactXServizi.Height / 1.5);
+                                SenseComboContactXServizi.Height = (int)Math.Round(SenseComboContactXServizi.Height / 1.5);
                                 SenseListChooseServices.AddItem(SenseComboContactXServizi);
                                 this.PopulateComboContatti(ClassConnection.ElencoServizi[a].Account_id);
 
                                 SenseDivider = new SensePanelDividerItem();
-                                SenseDivider.Height = (int)Math.Round((double)SenseDivider.Height / 1.77);
+                                SenseDivider.Height = (int)Math.Round(SenseDivider.Height / 1.77);
                                 SenseListChooseServices.AddItem(SenseDivider);
                             }
                             a++;

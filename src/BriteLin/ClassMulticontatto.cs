@@ -18,20 +18,20 @@ namespace BriteLin
         #region << Declarations command >>
 
         //Attributi 
-        int en;
-        string eo;
-        string ep;
-        int eq;
-        int er;
+        int m_MultiContact_id;
+        string m_name;
+        string m_Thumb;
+        int m_CountContacts;
+        int m_CountServices;
         #endregion << Declarations command >>
 
         //Metodi getting/setting
-        public int MultiContact_id { get => en; set => en = value; }
-        public string name { get => eo; set=>eo=value; }
-        public string Thumb { get => ep; set=>ep=value; }
+        public int MultiContact_id { get => m_MultiContact_id; set => m_MultiContact_id = value; }
+        public string name { get => m_name; set=>m_name=value; }
+        public string Thumb { get => m_Thumb; set=>m_Thumb=value; }
         //Array che rappresenta tutti gli account utilizzati in questo multicontatto
         public ClassContattoMC[] Contacts = new ClassContattoMC[1];
-        public int CountContacts { get => eq; set=>eq=value; }//Definisco il numero di contatti
+        public int CountContacts { get => m_CountContacts; set=>m_CountContacts=value; }//Definisco il numero di contatti
         public void AddContact(int Index_id, string name, string phone, string HourCorr)
         {
             if (Index_id > 0)
@@ -48,7 +48,7 @@ namespace BriteLin
 
         //Array che rappresenta tutti i servizi disponibili per questo multicontatto
         public ClassServizioMC[] Services = new ClassServizioMC[1];
-        public int CountServices { get => er; set => er = value; }//Definisco il numero di servizi
+        public int CountServices { get => m_CountServices; set => m_CountServices = value; }//Definisco il numero di servizi
         public void AddServices(int Account_id, int Contact_id)
         {
             if (Account_id > 0 & Contact_id > 0)
@@ -70,8 +70,8 @@ namespace BriteLin
             {
                 if (c != null)
                 {
-                    string d = ClassGlobalClass.UniformPhoneNumber(c.phone);
-                    if (c.name.ToUpper() == pname.ToUpper() | d == pnumber)
+                    string numero = ClassGlobalClass.UniformPhoneNumber(c.phone);
+                    if (c.name.ToUpper() == pname.ToUpper() | numero == pnumber)
                     {
                         HourCorr = c.HourCorr;
                         return true;
@@ -87,13 +87,13 @@ namespace BriteLin
         /// <summary>BriteLin/ ritorna l'immagine già memorizzata per il contatto specificato</summary>
         private IImage SearchPictureByContactInArray(string Name)
         {
-            foreach (ClassContactPictures s in ContactPicturesArray)
+            foreach (ClassContactPictures Foto in ContactPicturesArray)
             {
-                if (s != null)
+                if (Foto != null)
                 {
-                    if (s.Name == Name & s.Picture != null)
+                    if (Foto.Name == Name & Foto.Picture != null)
                     {
-                        return s.Picture;
+                        return Foto.Picture;
                     }
                 }
             }
@@ -105,33 +105,33 @@ namespace BriteLin
             IImage ReturnValue = null;
             if (ClassConnection.gHideImages != "1")
             {
-                IImage i = SearchPictureByContactInArray(ContactName);
-                if (i != null)
+                IImage Salvata = SearchPictureByContactInArray(ContactName);
+                if (Salvata != null)
                 {
-                    i.GetThumbnail(65, 65, out ReturnValue);
+                    Salvata.GetThumbnail(65, 65, out ReturnValue);
                     return ReturnValue;
                 }
-                OutlookSession s = new OutlookSession();
+                OutlookSession session = new OutlookSession();
                 //Preparo un metodo di ricerca
-                PropertyDescriptor d = TypeDescriptor.GetProperties(typeof(Microsoft.WindowsMobile.PocketOutlook.Contact))["FileAs"];
+                PropertyDescriptor pd = TypeDescriptor.GetProperties(typeof(Microsoft.WindowsMobile.PocketOutlook.Contact))["FileAs"];
                 //Scorre tutta la struttura dei multicontatti
-                foreach (ClassContattoMC i2 in Contacts)
+                foreach (ClassContattoMC mc in Contacts)
                 {
-                    if (i2 != null && ContactName == i2.name)
+                    if (mc != null && ContactName == mc.name)
                     {
                         //Scorre tutta la collezione dei contatti cercando il contatto
-                        int ContactIndex = s.Contacts.Items.Find(d, i2.name);
+                        int ContactIndex = session.Contacts.Items.Find(pd, mc.name);
                         if (ContactIndex != -1)
                         {
                             //Prendo il primo contatto estratto
-                            ItemId Id = s.Contacts.Items[ContactIndex].ItemId;
+                            ItemId Id = session.Contacts.Items[ContactIndex].ItemId;
                             try
                             {
-                                Microsoft.WindowsMobile.PocketOutlook.Contact i3 = new Microsoft.WindowsMobile.PocketOutlook.Contact(Id);
+                                Microsoft.WindowsMobile.PocketOutlook.Contact contatto = new Microsoft.WindowsMobile.PocketOutlook.Contact(Id);
                                 IImage p = null;
-                                MemoryStream j = new MemoryStream();
-                                i3.Picture.Save(j, ImageFormat.Bmp);
-                                ImagingFactory.GetImaging().CreateImageFromBuffer(j.GetBuffer(), (uint)j.Length, BufferDisposalFlag.BufferDisposalFlagNone, out p);
+                                MemoryStream stream = new MemoryStream();
+                                contatto.Picture.Save(stream, ImageFormat.Bmp);
+                                ImagingFactory.GetImaging().CreateImageFromBuffer(stream.GetBuffer(), (uint)stream.Length, BufferDisposalFlag.BufferDisposalFlagNone, out p);
                                 if (p != null)
                                 {
                                     ReturnValue = p;
@@ -144,14 +144,14 @@ namespace BriteLin
                                     ContactPicturesArrayInd = ContactPicturesArrayInd + 1;
                                     //Chiudo definitivamente
                                     p = null;
-                                    j.Dispose();
-                                    s.Dispose();
+                                    stream.Dispose();
+                                    session.Dispose();
                                     return ReturnValue;
                                 }
                                 else
                                 {
                                     p = null;
-                                    j.Dispose();
+                                    stream.Dispose();
                                 }
                             }
                             catch
@@ -160,7 +160,7 @@ namespace BriteLin
                         }
                     }
                 }
-                s.Dispose();
+                session.Dispose();
                 ReturnValue = ReturnIThumbImage();
             }
             return ReturnValue;
@@ -206,26 +206,26 @@ namespace BriteLin
                         }
                         else //Recupero la thumb tramite i contatti
                         {
-                            OutlookSession o = new OutlookSession();
+                            OutlookSession session = new OutlookSession();
                             //Preparo un metodo di ricerca
-                            PropertyDescriptor d = TypeDescriptor.GetProperties(typeof(Microsoft.WindowsMobile.PocketOutlook.Contact))["FileAs"];
+                            PropertyDescriptor pd = TypeDescriptor.GetProperties(typeof(Microsoft.WindowsMobile.PocketOutlook.Contact))["FileAs"];
                             foreach (ClassContattoMC mc in Contacts)
                             {
                                 if (mc != null)
                                 {
                                     if (Thumb == mc.name)
                                     {
-                                        int ContactIndex = o.Contacts.Items.Find(d, mc.name);
+                                        int ContactIndex = session.Contacts.Items.Find(pd, mc.name);
                                         if (ContactIndex != -1)
                                         {
-                                            ItemId Id = o.Contacts.Items[ContactIndex].ItemId;
+                                            ItemId Id = session.Contacts.Items[ContactIndex].ItemId;
                                             try
                                             {
-                                                Microsoft.WindowsMobile.PocketOutlook.Contact c1 = new Microsoft.WindowsMobile.PocketOutlook.Contact(Id);
-                                                MemoryStream i = new MemoryStream();
-                                                c1.Picture.Save(i, ImageFormat.Bmp);
+                                                Microsoft.WindowsMobile.PocketOutlook.Contact contatto = new Microsoft.WindowsMobile.PocketOutlook.Contact(Id);
+                                                MemoryStream stream = new MemoryStream();
+                                                contatto.Picture.Save(stream, ImageFormat.Bmp);
                                                 IImage p = null;
-                                                ImagingFactory.GetImaging().CreateImageFromBuffer(i.GetBuffer(), (uint)i.Length, BufferDisposalFlag.BufferDisposalFlagNone, out p);
+                                                ImagingFactory.GetImaging().CreateImageFromBuffer(stream.GetBuffer(), (uint)stream.Length, BufferDisposalFlag.BufferDisposalFlagNone, out p);
                                                 if (p != null)
                                                 {
                                                     if (ClassGlobalClass.IsVga() == true)
@@ -239,7 +239,7 @@ namespace BriteLin
                                                         p.GetThumbnail(35, 35, out ReturnValue);
                                                     }
                                                     p = null;
-                                                    i.Dispose();
+                                                    stream.Dispose();
                                                 }
                                             }
                                             catch
@@ -249,7 +249,7 @@ namespace BriteLin
                                     }
                                 }
                             }
-                            o.Dispose();
+                            session.Dispose();
                         }
                     }
                 }
