@@ -108,7 +108,7 @@ namespace BriteLin
 
             senseTestConnessione = new SensePanelButtonItem();
             senseTestConnessione.Text = "Salva e Accedi";
-            senseTestConnessione.Height = (int)Math.Round((double)senseTestConnessione.Height / 1.4);
+            senseTestConnessione.Height = (int)Math.Round(senseTestConnessione.Height / 1.4);
             senseTestConnessione.ShowSeparator = false;
             senseTestConnessione.OnClick += new SensePanelButtonItem.ClickEventHandler(buttonTestConn_Click);
 
@@ -120,7 +120,7 @@ namespace BriteLin
             senseLink.PrimaryTextForeColor = Color.Blue;
             senseLink.PrimaryTextFontStyle = FontStyle.Underline;
             senseLink.URLText = "http://www.smsportal.example/registrazione.html";
-            senseLink.Height = (int)Math.Round((double)senseLink.Height / 1.4);
+            senseLink.Height = (int)Math.Round(senseLink.Height / 1.4);
             senseLink.URLTextFontSize = 1;
             senseLink.URLTextForeColor = ClassGlobalClass.BackColor;
             senseLink.ButtonAnimation = false;

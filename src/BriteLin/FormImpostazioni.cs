@@ -166,7 +166,7 @@ namespace BriteLin
             int W = Screen.PrimaryScreen.Bounds.Width;
             int halfH = H / 2;
             int halfW = W / 2;
-            int tre_quarti = W / 4;
+            int quarto = W / 4;
             
             if (W > H)
             {
@@ -181,27 +181,27 @@ namespace BriteLin
 
                 // Adatto il quadrato
                 pictureRubrica.Size = new System.Drawing.Size(size, size);
-                pictureRubrica.Location = new System.Drawing.Point(((W - (size * 4)) / 5 + tre_quarti), halfH - size);
+                pictureRubrica.Location = new System.Drawing.Point(((W - (size * 4)) / 5 + quarto), halfH - size);
 
                 label1.Size = new System.Drawing.Size(size + 8, size / 4);
-                label1.Location = new System.Drawing.Point(((W - (size * 4)) / 5 + tre_quarti), halfH);
+                label1.Location = new System.Drawing.Point(((W - (size * 4)) / 5 + quarto), halfH);
 
                 // Adatto il secondo quadrato
                 pictureBox1.Size = new System.Drawing.Size(size, size);
-                pictureBox1.Location = new System.Drawing.Point((W - (size * 4)) / 5 + tre_quarti * 2, halfH - size);
+                pictureBox1.Location = new System.Drawing.Point((W - (size * 4)) / 5 + quarto * 2, halfH - size);
 
                 label3.Size = new System.Drawing.Size(size, size / 4);
-                label3.Location = new System.Drawing.Point((W - (size * 4)) / 5 + tre_quarti * 2, halfH);
+                label3.Location = new System.Drawing.Point((W - (size * 4)) / 5 + quarto * 2, halfH);
 
                 // Ultimo quadrato
                 pictureBoxGestContatti.Size = new System.Drawing.Size(size, size);
-                pictureBoxGestContatti.Location = new System.Drawing.Point((W - (size * 4)) / 5 + tre_quarti * 3, halfH - size);
+                pictureBoxGestContatti.Location = new System.Drawing.Point((W - (size * 4)) / 5 + quarto * 3, halfH - size);
 
                 label4.Size = new System.Drawing.Size(size, size / 4);
-                label4.Location = new System.Drawing.Point((W - (size * 4)) / 5 + tre_quarti * 3, halfH);
+                label4.Location = new System.Drawing.Point((W - (size * 4)) / 5 + quarto * 3, halfH);
 
                 label5.Size = new System.Drawing.Size(size, size / 4);
-                label5.Location = new System.Drawing.Point((W - (size * 4)) / 5 + tre_quarti * 3, halfH + size / 4);
+                label5.Location = new System.Drawing.Point((W - (size * 4)) / 5 + quarto * 3, halfH + size / 4);
             }
             else
             {
@@ -209,34 +209,34 @@ namespace BriteLin
                 int size = W / 3;
                 
                 pictureAccount.Size = new System.Drawing.Size(size, size);
-                pictureAccount.Location = new System.Drawing.Point(tre_quarti - size / 2, halfH / 2 - (size - size / 3) - size / 8);
+                pictureAccount.Location = new System.Drawing.Point(quarto - size / 2, halfH / 2 - (size - size / 3) - size / 8);
 
                 label2.Size = new System.Drawing.Size(size, size / 4);
-                label2.Location = new System.Drawing.Point(tre_quarti - size / 2, halfH / 2 - (size - size / 3) + size - size / 8);
+                label2.Location = new System.Drawing.Point(quarto - size / 2, halfH / 2 - (size - size / 3) + size - size / 8);
 
                 // Rubrica Adatto il quadrato
                 pictureRubrica.Size = new System.Drawing.Size(size, size);
-                pictureRubrica.Location = new System.Drawing.Point((W - tre_quarti) - size / 2, halfH / 2 - (size - size / 3) - size / 8);
+                pictureRubrica.Location = new System.Drawing.Point((W - quarto) - size / 2, halfH / 2 - (size - size / 3) - size / 8);
 
                 label1.Size = new System.Drawing.Size(size, size / 4);
-                label1.Location = new System.Drawing.Point((W - tre_quarti) - size / 2, halfH / 2 - (size - size / 3) + size - size / 8);
+                label1.Location = new System.Drawing.Point((W - quarto) - size / 2, halfH / 2 - (size - size / 3) + size - size / 8);
 
                 // Servizi Adatto il secondo quadrato
                 pictureBox1.Size = new System.Drawing.Size(size, size);
-                pictureBox1.Location = new System.Drawing.Point(tre_quarti - size / 2, (H - halfH / 2) - size - size / 8);
+                pictureBox1.Location = new System.Drawing.Point(quarto - size / 2, (H - halfH / 2) - size - size / 8);
 
                 label3.Size = new System.Drawing.Size(size, size / 4);
-                label3.Location = new System.Drawing.Point(tre_quarti - size / 2, (H - halfH / 2) - size / 8);
+                label3.Location = new System.Drawing.Point(quarto - size / 2, (H - halfH / 2) - size / 8);
 
                 // Gestione Ultimo quadrato
                 pictureBoxGestContatti.Size = new System.Drawing.Size(size, size);
-                pictureBoxGestContatti.Location = new System.Drawing.Point((W - tre_quarti) - size / 2, (H - halfH / 2) - size - size / 8);
+                pictureBoxGestContatti.Location = new System.Drawing.Point((W - quarto) - size / 2, (H - halfH / 2) - size - size / 8);
 
                 label4.Size = new System.Drawing.Size(size, size / 4);
-                label4.Location = new System.Drawing.Point((W - tre_quarti) - size / 2, (H - halfH / 2) - size / 8);
+                label4.Location = new System.Drawing.Point((W - quarto) - size / 2, (H - halfH / 2) - size / 8);
 
                 label5.Size = new System.Drawing.Size(size, size / 4);
-                label5.Location = new System.Drawing.Point((W - tre_quarti) - size / 2, (H - halfH / 2) + size / 16);
+                label5.Location = new System.Drawing.Point((W - quarto) - size / 2, (H - halfH / 2) + size / 16);
             }
         }
 

@@ -379,8 +379,7 @@ namespace BriteLin
 			{
 
 				//recupero selezionato
-				object currentServiceId = ClassConnection.servizioSelected;
-				int xmlsel = (int)currentServiceId;
+				int xmlsel = ClassConnection.servizioSelected;
 
 				string s_param, s_result;
 				try
