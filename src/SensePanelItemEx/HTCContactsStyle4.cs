@@ -227,11 +227,6 @@ namespace SensePanelItemEx
                 {
                     OnClick(this);
                 }
-
-                Point _p = Control.MousePosition;
-                int _mouseX = _p.X - this.ClientRectangle.X;
-                int _mouseY = _p.Y - (Screen.PrimaryScreen.Bounds.Height - Resolution.ScreenHeight) -
-                              ClientRectangle.Top;
             }
         }
 

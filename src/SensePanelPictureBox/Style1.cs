@@ -69,7 +69,6 @@ namespace SensePanelPictureBox
         public override void OnRender(Graphics g)
         {
             base.OnRender(g);
-            int marginLeft = 0, marginTop = 0;
             int w = _iimageSize.Width;
             int h = _iimageSize.Height;
             switch (_iimageAlignment)

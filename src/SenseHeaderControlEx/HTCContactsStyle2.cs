@@ -206,115 +206,90 @@ namespace SenseHeaderControlEx
         {
             #region Setup Designer
             int thumbnailLeftMarginLR_P = _isVGA() ? 20 : 10;
-            int thumbnailLeftMarginTB_P = _isVGA() ? 20 : 10;
-            int thumbnailRightMarginLR_P = _isVGA() ? 10 : 5;
-            int thumbnailRightMarginTB_P = _isVGA() ? 10 : 5;
 
-            int thumbnailLeftImaleVal = _iThumbnailLeft != null ?
+            int textLeft = _iThumbnailLeft != null ?
                 SenseImage.GetIImageSize(_iThumbnailLeft).Width + thumbnailLeftMarginLR_P :
                 _isVGA() ? 10 : 5;
-            int thumbnailLeftImaleVal2 = _iThumbnailLeft != null ?
-                SenseImage.GetIImageSize(_iThumbnailLeft).Height : 0;
 
-            int thumbnailRightImageVal = _isVGA() ? 20 : 10;
-            int thumbnailRightImageVal2 = _isVGA() ? 20 : 10;
-            int thumbnailRightMarginLR = _isVGA() ? 10 : 5;
-            int thumbnailRightMarginTB = _isVGA() ? 10 : 5;
+            int thumbnailRightMargin = _isVGA() ? 20 : 10;
 
-            int thumbnailRightImageMarginVal =
+            int thumbnailRightSpace =
                 _iThumbnailRight != null ?
-                    SenseImage.GetIImageSize(_iThumbnailRight).Width + thumbnailRightImageVal :
+                    SenseImage.GetIImageSize(_iThumbnailRight).Width + thumbnailRightMargin :
                         _isVGA() ? 10 : 5;
 
-            int thumbnailRightImageMarginVal2 =
-                _iThumbnailRight != null ?
-                    SenseImage.GetIImageSize(_iThumbnailRight).Height : 0;
+
+            int primaryTextTop = _isVGA() ? 10 : 5;
+
+            int primaryTextWidth = Screen.PrimaryScreen.Bounds.Width -
+                (textLeft + thumbnailRightSpace);
 
 
-            int primaryTextMarginLR_P = _isVGA() ? 20 : 10;
-            int primaryTextRectangleVal2 = _isVGA() ? 10 : 5;
-
-            int primaryTextRectangleVal3 = Screen.PrimaryScreen.Bounds.Width -
-                (thumbnailLeftImaleVal + thumbnailRightImageMarginVal);
-
-
-            int primaryTextStringHeightVal = DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateStringHeight(
+            int primaryTextHeight = DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateStringHeight(
                 _primaryText,
                 _primaryTextFontName,
                 Convert.ToInt32(_primaryTextFontSize),
                 _primaryTextFontStyle,
-                new Size(primaryTextRectangleVal3, 0));
+                new Size(primaryTextWidth, 0));
 
-            int secondaryTextMarginLR_P = _isVGA() ? 20 : 10;
-            int primaryTextRectangleVal4 = thumbnailLeftImaleVal;
-            int secondaryTextRectangleVal2 = primaryTextStringHeightVal + (_isVGA() ? 15 : 8);
+            int secondaryTextTop = primaryTextHeight + (_isVGA() ? 15 : 8);
 
-            int secondaryTextRectangleVal3 = Screen.PrimaryScreen.Bounds.Width -
-                (thumbnailLeftImaleVal + thumbnailRightImageMarginVal);
+            int secondaryTextWidth = Screen.PrimaryScreen.Bounds.Width -
+                (textLeft + thumbnailRightSpace);
 
-            int secondaryTextRectangleVal4 = DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateStringHeight(
+            int secondaryTextHeight = DrawingCEEx.SenseAPIsEx.SenseStrings.CalculateStringHeight(
                 _secondaryText,
                 _secondaryTextFontName,
                 Convert.ToInt32(_secondaryTextFontSize),
                 _secondaryTextFontStyle,
-                new Size(secondaryTextRectangleVal3, 0));
+                new Size(secondaryTextWidth, 0));
 
 
             _primaryTextRectangle = new Rectangle(
-                thumbnailLeftImaleVal,
-                primaryTextRectangleVal2,
-                primaryTextRectangleVal3,
-                primaryTextStringHeightVal);
+                textLeft,
+                primaryTextTop,
+                primaryTextWidth,
+                primaryTextHeight);
 
             _secondaryTextRectangle = new Rectangle(
-                primaryTextRectangleVal4,
-                secondaryTextRectangleVal2,
-                secondaryTextRectangleVal3,
-                secondaryTextRectangleVal4);
+                textLeft,
+                secondaryTextTop,
+                secondaryTextWidth,
+                secondaryTextHeight);
             #endregion
 
             #region Render iThumbnailLeft
-            IImage imgLeft;
             if (_iThumbnailLeft != null)
             {
                 _iThumbnailLeftRectangle = new Rectangle(
                     base.ClientRectangle.Left + (_isVGA() ? 10 : 5),
-                    Convert.ToInt32((base.ClientRectangle.Height - SenseImage.GetIImageSize(_iThumbnailLeft).Height) / 2),
+                    (base.ClientRectangle.Height - SenseImage.GetIImageSize(_iThumbnailLeft).Height) / 2,
                     SenseImage.GetIImageSize(_iThumbnailLeft).Width,
                     SenseImage.GetIImageSize(_iThumbnailLeft).Height);
 
-                thumbnailLeftMarginTB_P = _isVGA() ? 10 : 5;
-                thumbnailLeftMarginLR_P = _isVGA() ? 10 : 5;
-
-                imgLeft = _iThumbnailLeft;
                 e.Graphics.DrawImageAlphaChannel(
-                    imgLeft,
+                    _iThumbnailLeft,
                     new Rectangle(
-                        Convert.ToInt32(_iThumbnailLeftRectangle.Left),
-                        Convert.ToInt32(_iThumbnailLeftRectangle.Top),
+                        _iThumbnailLeftRectangle.Left,
+                        _iThumbnailLeftRectangle.Top,
                         _iThumbnailLeftRectangle.Width,
                         _iThumbnailLeftRectangle.Height));
             }
             #endregion
             #region Render iThumnailRight
-            IImage imgRight;
             if (_iThumbnailRight != null)
             {
                 _iThumbnailRightRectangle = new Rectangle(
                     Screen.PrimaryScreen.Bounds.Width - (SenseImage.GetIImageSize(_iThumbnailRight).Width + (_isVGA() ? 10 : 5)),
-                    Convert.ToInt32((base.ClientRectangle.Height - SenseImage.GetIImageSize(_iThumbnailRight).Height) / 2),
+                    (base.ClientRectangle.Height - SenseImage.GetIImageSize(_iThumbnailRight).Height) / 2,
                     SenseImage.GetIImageSize(_iThumbnailRight).Width,
                     SenseImage.GetIImageSize(_iThumbnailRight).Height);
 
-                thumbnailRightImageVal2 = _isVGA() ? 10 : 5;
-                thumbnailRightImageVal = _isVGA() ? 10 : 5;
-
-                imgRight = _iThumbnailRight;
                 e.Graphics.DrawImageAlphaChannel(
-                    imgRight,
+                    _iThumbnailRight,
                     new Rectangle(
-                        Convert.ToInt32(_iThumbnailRightRectangle.Left),
-                        Convert.ToInt32(_iThumbnailRightRectangle.Top),
+                        _iThumbnailRightRectangle.Left,
+                        _iThumbnailRightRectangle.Top,
                         _iThumbnailRightRectangle.Width,
                         _iThumbnailRightRectangle.Height));
             }

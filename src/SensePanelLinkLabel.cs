@@ -298,8 +298,6 @@ namespace BriteLin
                                                     this.ClientRectangle.Height
                                                  );
 
-            bool _designer = false;
-
             this.DrawBackColor(this._backColor, __Rectangle, g);
         }
 

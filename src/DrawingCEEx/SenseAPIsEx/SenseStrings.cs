@@ -8,57 +8,56 @@ namespace DrawingCEEx.SenseAPIsEx
     {
         public static int CalculateStringHeight(string __String, string __FontName, int __FontSize, System.Drawing.FontStyle __FontStyle, System.Drawing.Size __Size)
         {
-            int functionReturnValue = 0;
             try
             {
-                if (__String == null | __String == string.Empty) return functionReturnValue;
+                if (__String == null | __String == string.Empty) return 0;
 
-                string s1 = default(string);
-                if ((__FontName == null)) __FontName = "Tahoma";
+                string measured = null;
+                if (__FontName == null) __FontName = "Tahoma";
 
                 if (__String.Length >= 0 & __String.Length <= 100)
                 {
-                    s1 = __String;
+                    measured = __String;
                 }
                 else if (__String.Length >= 101 & __String.Length <= 200)
                 {
-                    s1 = __String.PadRight((__String.Length + __FontSize) > 6 ? 20 : 10, System.Convert.ToChar("0"));
+                    measured = __String.PadRight((__String.Length + __FontSize) > 6 ? 20 : 10, '0');
                 }
                 else if (__String.Length >= 201 & __String.Length <= 300)
                 {
-                    s1 = __String.PadRight((__String.Length + __FontSize) > 6 ? 40 : 20, System.Convert.ToChar("0"));
+                    measured = __String.PadRight((__String.Length + __FontSize) > 6 ? 40 : 20, '0');
                 }
                 else if (__String.Length >= 301 & __String.Length <= 400)
                 {
-                    s1 = __String.PadRight((__String.Length + __FontSize) > 6 ? 60 : 30, System.Convert.ToChar("0"));
+                    measured = __String.PadRight((__String.Length + __FontSize) > 6 ? 60 : 30, '0');
                 }
                 else if (__String.Length >= 401 & __String.Length <= 500)
                 {
-                    s1 = __String.PadRight((__String.Length + __FontSize) > 6 ? 80 : 40, System.Convert.ToChar("0"));
+                    measured = __String.PadRight((__String.Length + __FontSize) > 6 ? 80 : 40, '0');
                 }
                 else if (__String.Length >= 501 & __String.Length <= 600)
                 {
-                    s1 = __String.PadRight((__String.Length + __FontSize) > 6 ? 100 : 50, System.Convert.ToChar("0"));
+                    measured = __String.PadRight((__String.Length + __FontSize) > 6 ? 100 : 50, '0');
                 }
                 else if (__String.Length >= 601 & __String.Length <= 700)
                 {
-                    s1 = __String.PadRight((__String.Length + __FontSize) > 6 ? 120 : 60, System.Convert.ToChar("0"));
+                    measured = __String.PadRight((__String.Length + __FontSize) > 6 ? 120 : 60, '0');
                 }
                 else if (__String.Length >= 701 & __String.Length <= 800)
                 {
-                    s1 = __String.PadRight((__String.Length + __FontSize) > 6 ? 140 : 70, System.Convert.ToChar("0"));
+                    measured = __String.PadRight((__String.Length + __FontSize) > 6 ? 140 : 70, '0');
                 }
                 else if (__String.Length >= 801 & __String.Length <= 900)
                 {
-                    s1 = __String.PadRight((__String.Length + __FontSize) > 6 ? 160 : 80, System.Convert.ToChar("0"));
+                    measured = __String.PadRight((__String.Length + __FontSize) > 6 ? 160 : 80, '0');
                 }
                 else if (__String.Length >= 901 & __String.Length <= 1000)
                 {
-                    s1 = __String.PadRight((__String.Length + __FontSize) > 6 ? 180 : 90, System.Convert.ToChar("0"));
+                    measured = __String.PadRight((__String.Length + __FontSize) > 6 ? 180 : 90, '0');
                 }
                 else
                 {
-                    s1 = __String.PadRight((__String.Length + __FontSize) > 6 ? 200 : 100, System.Convert.ToChar("0"));
+                    measured = __String.PadRight((__String.Length + __FontSize) > 6 ? 200 : 100, '0');
                 }
 
                 using (Font f = new Font(__FontName, __FontSize + 1, __FontStyle))
@@ -67,10 +66,9 @@ namespace DrawingCEEx.SenseAPIsEx
                     {
                         using (Graphics g = Graphics.FromImage(b))
                         {
-                            SizeF size = default(SizeF);
-                            size = g.MeasureString(s1, f);
-                            int w = System.Convert.ToInt32(Math.Ceiling((size.Width + 1) / __Size.Width));
-                            int y = System.Convert.ToInt32((__Size.Height / 2 - w * size.Height) / 2);
+                            SizeF size = g.MeasureString(measured, f);
+                            int lines = System.Convert.ToInt32(Math.Ceiling((size.Width + 1) / __Size.Width));
+                            int y = System.Convert.ToInt32((__Size.Height / 2 - lines * size.Height) / 2);
                             return System.Convert.ToInt32(__Size.Height / 2 - 1 - y * 2) + 2;
                         }
                     }
@@ -84,38 +82,37 @@ namespace DrawingCEEx.SenseAPIsEx
 
         public static int CalculateCharactersCanFit(string __String, string __FontName, int __FontSize, FontStyle __FontStyle, Size __Size, Graphics g)
         {
-            int functionReturnValue = 0;
             try
             {
 
-                if (__String == null | __String == string.Empty) return functionReturnValue;
+                if (__String == null | __String == string.Empty) return 0;
 
-                string s1 = null;
+                string part = null;
 
-                SizeF s2 = SizeF.Empty;
-                int CI = 1;
+                SizeF partSize = SizeF.Empty;
+                int chars = 1;
 
                 using (Font f = new Font(__FontName, __FontSize, __FontStyle))
                 while (true)
                 {
-                    s1 = Left(__String, CI);
-                    s2 = g.MeasureString(s1, f);
+                    part = Left(__String, chars);
+                    partSize = g.MeasureString(part, f);
 
-                    if (s2.Width > (__Size.Width - 38))
+                    if (partSize.Width > (__Size.Width - 38))
                     {
-                        CI -= 1;
+                        chars -= 1;
                         break;
                     }
 
-                    if (CI == __String.Length)
+                    if (chars == __String.Length)
                     {
                         break;
                     }
 
-                    CI += 1;
+                    chars += 1;
                 }
 
-                return CI - 0;
+                return chars;
             }
             catch (Exception ex)
             {
@@ -131,11 +128,11 @@ namespace DrawingCEEx.SenseAPIsEx
             }
             else
             {
-                int a = CalculateCharactersCanFit(__String, __FontName, __FontSize, __FontStyle, __Size, g);
+                int chars = CalculateCharactersCanFit(__String, __FontName, __FontSize, __FontStyle, __Size, g);
 
-                if (__String.Length > a)
+                if (__String.Length > chars)
                 {
-                    return __String.Substring(0, Math.Max(0, a - 3)) + "...";
+                    return __String.Substring(0, Math.Max(0, chars - 3)) + "...";
                 }
                 else
                 {
