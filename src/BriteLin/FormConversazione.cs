@@ -556,10 +556,10 @@ namespace BriteLin
                 int MaxLoadMsg = 200;
                 if (ClassConnection.gMaxLoadMsg != string.Empty)
                 {
-                    int MaxLoasMsgFromConfigFile = int.Parse(ClassConnection.gMaxLoadMsg);
-                    if (MaxLoasMsgFromConfigFile > 0)
+                    int MaxLoadMsgFromConfigFile = int.Parse(ClassConnection.gMaxLoadMsg);
+                    if (MaxLoadMsgFromConfigFile > 0)
                     {
-                        MaxLoadMsg = MaxLoasMsgFromConfigFile;
+                        MaxLoadMsg = MaxLoadMsgFromConfigFile;
                     }
                 }
                 if (ClassConnection.SenderListMsg[ContactIndex].ElencoMessaggiJMS.Count() >= MaxLoadMsg)
@@ -595,7 +595,7 @@ namespace BriteLin
                         {
                             strSMSTime = ClassConnection.SenderListMsg[ContactIndex].ElencoMessaggiJMS[z].SMSTime.ToShortDateString() + ", " + ClassConnection.SenderListMsg[ContactIndex].ElencoMessaggiJMS[z].SMSTime.ToShortTimeString();
                         }
-                        string strCallTimeWpmType = strSMSTime + "   -   " + ClassConnection.SenderListMsg[ContactIndex].ElencoMessaggiJMS[z].Type.ToString();
+                        string strSMSTimeType = strSMSTime + "   -   " + ClassConnection.SenderListMsg[ContactIndex].ElencoMessaggiJMS[z].Type.ToString();
                         string strContatto;
 
                         if (ClassConnection.SenderListMsg[ContactIndex].ElencoMessaggiJMS[z].IsSentMsg == "1")
@@ -619,7 +619,7 @@ namespace BriteLin
                         itmMsg.SecondaryTextFontSize = 9;
                         itmMsg.SecondaryTextFontStyle = FontStyle.Regular;
 
-                        itmMsg.FooterText = strCallTimeWpmType;
+                        itmMsg.FooterText = strSMSTimeType;
                         itmMsg.FooterTextFontName = "Helvetica Neue OTS";
                         itmMsg.FooterTextFontSize = 7;
                         itmMsg.FooterTextFontStyle = FontStyle.Regular;
@@ -1174,24 +1174,24 @@ namespace BriteLin
                 if (ClassConnection.gHideImages != "1")
                 {
                     //Cambio Simbolo Divider
-                    string thumbFilename11 = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-                    thumbFilename11 = thumbFilename11 + "\\Resources\\ServiceIcons\\" + ServiceID.ToString() + ".png";
-                    if (System.IO.File.Exists(thumbFilename11) == false)
+                    string thumbFilename = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+                    thumbFilename = thumbFilename + "\\Resources\\ServiceIcons\\" + ServiceID.ToString() + ".png";
+                    if (System.IO.File.Exists(thumbFilename) == false)
                     {
-                        thumbFilename11 = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-                        thumbFilename11 = thumbFilename11 + "\\Resources\\ServiceIcons\\0.png";
-                        if (System.IO.File.Exists(thumbFilename11) == false)
+                        thumbFilename = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+                        thumbFilename = thumbFilename + "\\Resources\\ServiceIcons\\0.png";
+                        if (System.IO.File.Exists(thumbFilename) == false)
                         {
                             DividerThumb = null;
                         }
                         else
                         {
-                            DividerThumb = new Bitmap(thumbFilename11);
+                            DividerThumb = new Bitmap(thumbFilename);
                         }
                     }
                     else
                     {
-                        DividerThumb = new Bitmap(thumbFilename11);
+                        DividerThumb = new Bitmap(thumbFilename);
                     }
                 }
 
@@ -1284,24 +1284,24 @@ namespace BriteLin
                     senseDividerStatusBar.Thumbnail.Dispose();
                 }
                 //Cambio Simbolo Divider
-                string thumbFilename11 = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-                thumbFilename11 = thumbFilename11 + "\\Resources\\ServiceIcons\\" + ServiceID.ToString() + ".png";
-                if (System.IO.File.Exists(thumbFilename11) == false)
+                string thumbFilename = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+                thumbFilename = thumbFilename + "\\Resources\\ServiceIcons\\" + ServiceID.ToString() + ".png";
+                if (System.IO.File.Exists(thumbFilename) == false)
                 {
-                    thumbFilename11 = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-                    thumbFilename11 = thumbFilename11 + "\\Resources\\ServiceIcons\\0.png";
-                    if (System.IO.File.Exists(thumbFilename11) == false)
+                    thumbFilename = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+                    thumbFilename = thumbFilename + "\\Resources\\ServiceIcons\\0.png";
+                    if (System.IO.File.Exists(thumbFilename) == false)
                     {
                         senseDividerStatusBar.Thumbnail = null;
                     }
                     else
                     {
-                        senseDividerStatusBar.Thumbnail = new Bitmap(thumbFilename11);
+                        senseDividerStatusBar.Thumbnail = new Bitmap(thumbFilename);
                     }
                 }
                 else
                 {
-                    senseDividerStatusBar.Thumbnail = new Bitmap(thumbFilename11);
+                    senseDividerStatusBar.Thumbnail = new Bitmap(thumbFilename);
                 }
             }
             countChar();
@@ -1524,8 +1524,8 @@ namespace BriteLin
                     {
                         int MouseX = 0;
                         int MouseY = 0;
-                        MouseX = (int)System.Windows.Forms.Control.MousePosition.X;
-                        MouseY = (int)System.Windows.Forms.Control.MousePosition.Y;
+                        MouseX = System.Windows.Forms.Control.MousePosition.X;
+                        MouseY = System.Windows.Forms.Control.MousePosition.Y;
                         //Che sia premuto inT O Poco Piu Sotto
                         if (MouseY <= KeyboardPosY - senseMessage.Height && MouseY >= KeyboardPosY - senseMessage.Height - senseDividerStatusBar.Height)       
                         {
@@ -1658,15 +1658,15 @@ namespace BriteLin
                             {
                                 if (SplitMsg[6] != string.Empty & SplitMsg[6] != null)
                                 {
-                                    string vCustver = SplitMsg[6].Replace(".", "").Replace("\n", "");
+                                    string NuovaVersione = SplitMsg[6].Replace(".", "").Replace("\n", "");
                                     try
                                     {
 
-                                        if (int.Parse(vCustver) > int.Parse(ClassGlobalClass.VersioneJack.Replace(".", "")))
+                                        if (int.Parse(NuovaVersione) > int.Parse(ClassGlobalClass.VersioneJack.Replace(".", "")))
                                         {
                                             if (ClassGlobalClass.NewVersionDisponibile == null | ClassGlobalClass.NewVersionDisponibile == string.Empty)
                                             {
-                                                ClassGlobalClass.NewVersionDisponibile = vCustver;
+                                                ClassGlobalClass.NewVersionDisponibile = NuovaVersione;
                                                 ClassGlobalClass.ShowNewVersionDisponibile = true;
                                             }
                                         }
@@ -1916,7 +1916,7 @@ namespace BriteLin
             senseList.RemoveItem(senseMessage);
             string strCallText = MsgSend.SMSText;
             string strSMSTime = MsgSend.SMSTime.ToShortTimeString();
-            string strCallTimeWpmType = strSMSTime + "   -   " + MsgSend.Type.ToString();
+            string strSMSTimeType = strSMSTime + "   -   " + MsgSend.Type.ToString();
 
             string strContatto = "Me:";
             //Dichiarazione item
@@ -1938,7 +1938,7 @@ namespace BriteLin
             itmMsg.SecondaryTextFontSize = 9;
             itmMsg.SecondaryTextFontStyle = FontStyle.Regular;
 
-            itmMsg.FooterText = strCallTimeWpmType;
+            itmMsg.FooterText = strSMSTimeType;
             itmMsg.FooterTextFontName = "Helvetica Neue OTS";
             itmMsg.FooterTextFontSize = 7;
             itmMsg.FooterTextFontStyle = FontStyle.Regular;

@@ -250,12 +250,12 @@ namespace BriteLin
                 {
                     senseItemConvers.SecondaryText = "  ";
                 }
-                senseItemConvers.SecondaryTextFontSize = (float)7;
+                senseItemConvers.SecondaryTextFontSize = 7;
                 senseItemConvers.SecondaryTextForeColor = System.Drawing.Color.FromArgb(75, 75, 75);
                 senseItemConvers.SecondaryColumn2Text = OraMsg;
                 senseItemConvers.SecondaryColumn2TextForeColor = System.Drawing.Color.FromArgb(75, 75, 75);
                 senseItemConvers.SecondaryColumn2TextAlignment = StringAlignment.Far;
-                senseItemConvers.SecondaryColumn2TextFontSize = (float)7;
+                senseItemConvers.SecondaryColumn2TextFontSize = 7;
                 senseItemConvers.SecondaryColumn2TextWidth = (ClassGlobalClass.IsVga()) ? 80 : 40;
                 senseItemConvers.PropertyTable = HTCContactsStyle4Options.ProcessProperties(senseItemConvers);
 

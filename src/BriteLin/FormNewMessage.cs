@@ -173,15 +173,15 @@ namespace BriteLin
 
 		private void FormNewMessage_Closing(object sender, CancelEventArgs e)
 		{
-            bool flag = false;
+            bool bChiudi = false;
             if (this.bCloseAfterSend) {
-                flag = true;
+                bChiudi = true;
 
             } else {
 
-                this.CloseQuestion(out flag);
+                this.CloseQuestion(out bChiudi);
             }
-			if (!flag)
+			if (!bChiudi)
 			{
 				e.Cancel = true;
 			}
@@ -305,24 +305,24 @@ namespace BriteLin
 			this.senseComboServizi.Name = "senseComboServizi";
 			this.senseComboServizi.OnSelectedIndexChanged += new SensePanelComboItem.SelectedIndexChangedEventHandler(this.senseComboServizi_OnSelectedIndexChanged);
 			this.senseComboServizi.ShowSeparator = false;
-			this.senseComboServizi.Height = (int)Math.Round((double)this.senseComboServizi.Height / 1.4);
+			this.senseComboServizi.Height = (int)Math.Round(this.senseComboServizi.Height / 1.4);
 			this.senseList.AddItem(this.senseComboServizi);
 			if (ClassGlobalClass.NewDestName != string.Empty & ClassGlobalClass.NewDestNumber != string.Empty)
 			{
-				int num;
-				if (ClassConnection.SearchContactInRubricaJack(ClassGlobalClass.NewDestNumber, out num))
+				int IndexRubrica;
+				if (ClassConnection.SearchContactInRubricaJack(ClassGlobalClass.NewDestNumber, out IndexRubrica))
 				{
-					this.IndexRubricaJack = num;
+					this.IndexRubricaJack = IndexRubrica;
 				}
 			}
 			this.PopulateCombo();
-			bool flag = false;
+			bool bServizioSelezionato = false;
 			if (this.ServizioSelectedValue > -1)
 			{
 				this.senseComboServizi.Index = this.ServizioSelectedInd;
 				this.senseComboServizi.SelectedValue = this.ServizioSelectedValue;
-				this.ServizioSelectedInd = (int)this.senseComboServizi.SelectedIndex;
-				flag = true;
+				this.ServizioSelectedInd = this.senseComboServizi.SelectedIndex;
+				bServizioSelezionato = true;
 			}
 			else
 			{
@@ -330,7 +330,7 @@ namespace BriteLin
 				{
 					this.senseComboServizi.Index = this.ServizioSelectedInd;
 					this.senseComboServizi.SelectedIndex = this.ServizioSelectedInd;
-					flag = true;
+					bServizioSelezionato = true;
 				}
 				else
 				{
@@ -338,7 +338,7 @@ namespace BriteLin
 					{
 						this.senseComboServizi.SelectedValue = this.ServizioSelectedValueRubrica;
 						this.ServizioSelectedInd = this.senseComboServizi.SelectedIndex;
-						flag = true;
+						bServizioSelezionato = true;
 					}
 					else
 					{
@@ -347,12 +347,12 @@ namespace BriteLin
 							this.ServizioSelectedInd = 0;
 							this.senseComboServizi.Index = this.ServizioSelectedInd;
 							this.senseComboServizi.SelectedIndex = this.ServizioSelectedInd;
-							flag = true;
+							bServizioSelezionato = true;
 						}
 					}
 				}
 			}
-			if (!flag)
+			if (!bServizioSelezionato)
 			{
 				if (ClassGlobalClass.NewDestNumber != string.Empty)
 				{
@@ -361,8 +361,8 @@ namespace BriteLin
 						this.senseComboServizi.SelectedValue = 0;
 						if (this.senseComboServizi.SelectedIndex > -1)
 						{
-							this.ServizioSelectedInd = (int)this.senseComboServizi.SelectedIndex;
-							flag = true;
+							this.ServizioSelectedInd = this.senseComboServizi.SelectedIndex;
+							bServizioSelezionato = true;
 						}
 						else
 						{
@@ -371,47 +371,47 @@ namespace BriteLin
 					}
 				}
 			}
-			if (!flag)
+			if (!bServizioSelezionato)
 			{
 				this.senseComboServizi.SelectedValue = this.ServizioSelectedValueLastServiceUsed;
 				if (this.senseComboServizi.SelectedIndex > -1)
 				{
-					this.ServizioSelectedInd = (int)this.senseComboServizi.SelectedIndex;
-					flag = true;
+					this.ServizioSelectedInd = this.senseComboServizi.SelectedIndex;
+					bServizioSelezionato = true;
 				}
 			}
-			if (flag)
+			if (bServizioSelezionato)
 			{
 				this.ServizioSelected = ClassConnection.ElencoServizi[int.Parse(this.senseComboServizi.SelectedValue.ToString())];
-				int num2 = int.Parse(ClassConnection.ElencoServizi[int.Parse(this.senseComboServizi.SelectedValue.ToString())].Service_id);
-				if (num2 == 40)
+				int ServiceId = int.Parse(ClassConnection.ElencoServizi[int.Parse(this.senseComboServizi.SelectedValue.ToString())].Service_id);
+				if (ServiceId == 40)
 				{
 					this.CaratteriDisp = "8000";
 				}
 				else
 				{
-					if (num2 == 1000)
+					if (ServiceId == 1000)
 					{
 						this.CaratteriDisp = "360";
 					}
 					else
 					{
-						this.CaratteriDisp = ((ClassConnection.ElencoServiziDisp[num2] != null) ? ClassConnection.ElencoServiziDisp[num2].Maxlen.ToString() : null);
+						this.CaratteriDisp = ((ClassConnection.ElencoServiziDisp[ServiceId] != null) ? ClassConnection.ElencoServiziDisp[ServiceId].Maxlen.ToString() : null);
 					}
 				}
 				if (ClassConnection.gHideImages != "1")
 				{
-					string text = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-					text = text + "\\Resources\\ServiceIcons\\" + num2.ToString() + ".png";
-					if (!File.Exists(text))
+					string IconPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+					IconPath = IconPath + "\\Resources\\ServiceIcons\\" + ServiceId.ToString() + ".png";
+					if (!File.Exists(IconPath))
 					{
-						text = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-						text += "\\Resources\\ServiceIcons\\0.png";
-						this.DividerThumb = (File.Exists(text) ? new Bitmap(text) : null);
+						IconPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+						IconPath += "\\Resources\\ServiceIcons\\0.png";
+						this.DividerThumb = (File.Exists(IconPath) ? new Bitmap(IconPath) : null);
 					}
 					else
 					{
-						this.DividerThumb = new Bitmap(text);
+						this.DividerThumb = new Bitmap(IconPath);
 					}
 				}
 				this.senseComboServiziBK = this.senseComboServizi.SelectedIndex;
@@ -502,17 +502,17 @@ namespace BriteLin
 				{
 					this.senseDividerStatusBar.Thumbnail.Dispose();
 				}
-				string text = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-				text = text + "\\Resources\\ServiceIcons\\" + this.ServiceID.ToString() + ".png";
-				if (!File.Exists(text))
+				string IconPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+				IconPath = IconPath + "\\Resources\\ServiceIcons\\" + this.ServiceID.ToString() + ".png";
+				if (!File.Exists(IconPath))
 				{
-					text = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-					text += "\\Resources\\ServiceIcons\\0.png";
-					this.senseDividerStatusBar.Thumbnail = (File.Exists(text) ? new Bitmap(text) : null);
+					IconPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+					IconPath += "\\Resources\\ServiceIcons\\0.png";
+					this.senseDividerStatusBar.Thumbnail = (File.Exists(IconPath) ? new Bitmap(IconPath) : null);
 				}
 				else
 				{
-					this.senseDividerStatusBar.Thumbnail = new Bitmap(text);
+					this.senseDividerStatusBar.Thumbnail = new Bitmap(IconPath);
 				}
 			}
 			this.countChar();
@@ -562,23 +562,23 @@ namespace BriteLin
 		{
 			if (this.CaratteriDisp != null)
 			{
-				int num;
+				int CaratteriMax;
 				if (this.senseMessage.Text != FormNewMessage.InitMsgText)
 				{
-					num = int.Parse(this.CaratteriDisp);
-					this.senseDividerStatusBar.SecondaryText = " " + this.senseMessage.TextLength.ToString() + "/" + num;
+					CaratteriMax = int.Parse(this.CaratteriDisp);
+					this.senseDividerStatusBar.SecondaryText = " " + this.senseMessage.TextLength.ToString() + "/" + CaratteriMax;
 				}
 				else
 				{
-					num = int.Parse(this.CaratteriDisp);
-					this.senseDividerStatusBar.SecondaryText = " 0/" + num;
+					CaratteriMax = int.Parse(this.CaratteriDisp);
+					this.senseDividerStatusBar.SecondaryText = " 0/" + CaratteriMax;
 				}
-				string text = "     Premere QUI per inviare!";
+				string Invito = "     Premere QUI per inviare!";
 				if (this.senseMessage.Text.Equals(" - " + ClassConnection.gTextFirma) | this.senseMessage.Text.Equals(FormNewMessage.InitMsgText) | this.senseMessage.Text == string.Empty)
 				{
-					text = "";
+					Invito = "";
 				}
-				this.senseDividerStatusBar.SecondaryText += text;
+				this.senseDividerStatusBar.SecondaryText += Invito;
 			}
 			else
 			{
@@ -639,7 +639,7 @@ namespace BriteLin
 		private void CreatesenseDividerStatusBar()
 		{
 			this.senseDividerStatusBar = new SensePanelItem();
-			this.senseDividerStatusBar.Height = (int)Math.Round((double)this.senseDividerStatusBar.Height / 2.7);
+			this.senseDividerStatusBar.Height = (int)Math.Round(this.senseDividerStatusBar.Height / 2.7);
 			this.senseDividerStatusBar.ButtonAnimation = false;
 			this.senseDividerStatusBar.OnClick += new SensePanelItem.ClickEventHandler(this.senseDividerStatusBar_OnClick);
 			if (this.senseDividerStatusBarTextBK == null)
@@ -823,9 +823,9 @@ namespace BriteLin
 						}
 						this.DestToRemove[i] = false;
 					}
-					foreach (string text in this.DestToRemoveArray)
+					foreach (string Dest in this.DestToRemoveArray)
 					{
-						this.DestArray.Remove(text);
+						this.DestArray.Remove(Dest);
 					}
 					this.DestToRemoveArray.Clear();
 				}
@@ -845,38 +845,38 @@ namespace BriteLin
 				Cursor.Current = Cursors.WaitCursor;
 				char[] separator = new char[]{'§'};
 				this.senseMessage.Text = this.senseMessage.Text.Replace('\r', ' ').Replace('\n', ' ').Replace('"', '\'');
-				string text = null;
-				char[] array = new char[]{'\t'};
-				string[] array2;
-				string[] array3 = new string[3];
-				bool flag = false;
-				bool flag2 = false;
-				string text2 = null;
+				string Risposta = null;
+				char[] TabSeparator = new char[]{'\t'};
+				string[] Campi;
+				string[] CampiRisposta = new string[3];
+				bool bInviato = false;
+				bool bLinkTrovato = false;
+				string Link = null;
 				if (this.ServizioSelected.Service_id != "1000")
 				{
 					ClassConnection.ConnectInternet();
 				}
-				foreach (string text3 in this.DestArray)
+				foreach (string Dest in this.DestArray)
 				{
 					ClassMessaggio messaggio = new ClassMessaggio();
-					string[] array4 = text3.Split(separator);
-					messaggio.Sender = array4[0];
-					messaggio.Number = array4[1];
+					string[] DestCampi = Dest.Split(separator);
+					messaggio.Sender = DestCampi[0];
+					messaggio.Number = DestCampi[1];
 					messaggio.SMSText = this.senseMessage.Text;
 					messaggio.SMSTime = DateTime.Now.AddSeconds(-5.0);
 					messaggio.IsSentMsg = "1";
 					messaggio.Type = this.ServizioSelected.Account_name;
-					text = ClassConnection.SendMsg(messaggio, this.ServizioSelected);
-					bool flag3 = false;
+					Risposta = ClassConnection.SendMsg(messaggio, this.ServizioSelected);
+					bool bSMSTelefono = false;
 					if (this.ServizioSelected.Service_id == "1000")
 					{
-						flag3 = true;
+						bSMSTelefono = true;
 					}
 					else
 					{
 						ClassGlobalClass.LastSendMessageID = null;
 					}
-					if (text == null)
+					if (Risposta == null)
 					{
 						if (this.ServizioSelected.Service_id != "1000")
 						{
@@ -887,38 +887,38 @@ namespace BriteLin
 						SenseMessageBoxTryCatch.MessageBox("Invio non riuscito", ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.OK);
 						return;
 					}
-					array2 = text.Split(array);
-					array3 = array2;
-					if (array2[0] == "1")
+					Campi = Risposta.Split(TabSeparator);
+					CampiRisposta = Campi;
+					if (Campi[0] == "1")
 					{
 						messaggio.SMSTime.AddSeconds(-10.0);
-						int num;
-						ClassConnection.GestSender(messaggio.SMSTime, messaggio.Sender, messaggio.Number, messaggio.SMSText, null, "1", this.ServizioSelected.Account_name, flag3, ClassGlobalClass.LastSendMessageID, out num, false);
-						flag = true;
+						int SenderIdx;
+						ClassConnection.GestSender(messaggio.SMSTime, messaggio.Sender, messaggio.Number, messaggio.SMSText, null, "1", this.ServizioSelected.Account_name, bSMSTelefono, ClassGlobalClass.LastSendMessageID, out SenderIdx, false);
+						bInviato = true;
 						if (this.ServizioSelected.Service_id != "1000")
 						{
 							string pattern = "((www|(https?|ftp|gopher|telnet|file|notes|ms-help):((//)|(\\\\\\\\)))+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)";
-							MatchCollection matchCollection = Regex.Matches(array2[1], pattern, RegexOptions.IgnoreCase);
+							MatchCollection matchCollection = Regex.Matches(Campi[1], pattern, RegexOptions.IgnoreCase);
 							foreach (Match match in matchCollection)
 							{
-								text2 = match.Groups[1].Value;
-								if (text2 != "")
+								Link = match.Groups[1].Value;
+								if (Link != "")
 								{
-									flag2 = true;
+									bLinkTrovato = true;
 								}
 							}
-							if (array2.Count<string>() >= 7)
+							if (Campi.Count<string>() >= 7)
 							{
-								if (array2[6] != string.Empty & array2[6] != null)
+								if (Campi[6] != string.Empty & Campi[6] != null)
 								{
-									string text4 = array2[6].Replace(".", "").Replace("\n", "");
+									string NuovaVersione = Campi[6].Replace(".", "").Replace("\n", "");
 									try
 									{
-										if (int.Parse(text4) > int.Parse(ClassGlobalClass.VersioneJack.Replace(".", "")))
+										if (int.Parse(NuovaVersione) > int.Parse(ClassGlobalClass.VersioneJack.Replace(".", "")))
 										{
 											if (ClassGlobalClass.NewVersionDisponibile == null | ClassGlobalClass.NewVersionDisponibile == string.Empty)
 											{
-												ClassGlobalClass.NewVersionDisponibile = text4;
+												ClassGlobalClass.NewVersionDisponibile = NuovaVersione;
 												ClassGlobalClass.ShowNewVersionDisponibile = true;
 											}
 										}
@@ -936,41 +936,41 @@ namespace BriteLin
 					ClassConnection.DisconnectInternet();
 				}
 				Cursor.Current = Cursors.Default;
-				string text5;
-				if (flag)
+				string Esito;
+				if (bInviato)
 				{
-					text5 = "Messaggio inviato!";
+					Esito = "Messaggio inviato!";
 					if (this.ServizioSelected.Service_id != "1000")
 					{
-						if (!flag2)
+						if (!bLinkTrovato)
 						{
-							this.senseDividerStatusBar.SecondaryText = array3[1];
+							this.senseDividerStatusBar.SecondaryText = CampiRisposta[1];
 						}
-						if (array3[1] != null)
+						if (CampiRisposta[1] != null)
 						{
-							text5 = text5 + "\r\n" + array3[1];
+							Esito = Esito + "\r\n" + CampiRisposta[1];
 						}
-						if (array3.GetUpperBound(0) >= 2)
+						if (CampiRisposta.GetUpperBound(0) >= 2)
 						{
-							if (int.Parse(array3[2]) > 0)
+							if (int.Parse(CampiRisposta[2]) > 0)
 							{
-								if (int.Parse(array3[2]) == 1)
+								if (int.Parse(CampiRisposta[2]) == 1)
 								{
-									text5 = string.Concat(new object[]
+									Esito = string.Concat(new object[]
 									{
-										text5,
+										Esito,
 										"\r\n E' presente ",
-										int.Parse(array3[2]),
+										int.Parse(CampiRisposta[2]),
 										" JMS in coda"
 									});
 								}
 								else
 								{
-									text5 = string.Concat(new object[]
+									Esito = string.Concat(new object[]
 									{
-										text5,
+										Esito,
 										"\r\n Sono presenti ",
-										int.Parse(array3[2]),
+										int.Parse(CampiRisposta[2]),
 										" JMS in coda"
 									});
 								}
@@ -979,26 +979,26 @@ namespace BriteLin
 					}
 					else
 					{
-						this.senseDividerStatusBar.SecondaryText = text5;
+						this.senseDividerStatusBar.SecondaryText = Esito;
 					}
-					if (flag2)
+					if (bLinkTrovato)
 					{
-						this.senseDividerStatusBar.SecondaryText = text5;
-						if (text2 != null)
+						this.senseDividerStatusBar.SecondaryText = Esito;
+						if (Link != null)
 						{
-							if (text2.ToUpper().StartsWith("WWW"))
+							if (Link.ToUpper().StartsWith("WWW"))
 							{
-								text2 = "http://" + text2;
+								Link = "http://" + Link;
 							}
-							if (FormNewMessage.IsWebLink(text2))
+							if (FormNewMessage.IsWebLink(Link))
 							{
-								Process.Start(text2, "");
+								Process.Start(Link, "");
 							}
 						}
 					}
 					else
 					{
-						SenseMessageBoxTryCatch.MessageBox(text5, ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.OK);
+						SenseMessageBoxTryCatch.MessageBox(Esito, ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.OK);
 					}
 					this.bCloseAfterSend = true;
 					ClassGlobalClass.RefreshMessaggi = true;
@@ -1011,53 +1011,53 @@ namespace BriteLin
 				}
 				if (this.ServizioSelected.Service_id == "1000")
 				{
-					text5 = array3[0];
-					this.senseDividerStatusBar.SecondaryText = array3[0];
+					Esito = CampiRisposta[0];
+					this.senseDividerStatusBar.SecondaryText = CampiRisposta[0];
 				}
 				else
 				{
-					if (array3[0] == "Errore connessione")
+					if (CampiRisposta[0] == "Errore connessione")
 					{
-						this.senseDividerStatusBar.SecondaryText = array3[0];
-						text5 = array3[0];
+						this.senseDividerStatusBar.SecondaryText = CampiRisposta[0];
+						Esito = CampiRisposta[0];
 					}
 					else
 					{
-						text5 = string.Empty;
+						Esito = string.Empty;
 						try
 						{
-							this.senseDividerStatusBar.SecondaryText = array3[1];
-							text5 = array3[1];
+							this.senseDividerStatusBar.SecondaryText = CampiRisposta[1];
+							Esito = CampiRisposta[1];
 						}
 						catch
 						{
 						}
-						if (text5 == string.Empty | text5 == null)
+						if (Esito == string.Empty | Esito == null)
 						{
-							text5 = "Invio non riuscito";
-							this.senseDividerStatusBar.SecondaryText = text5;
+							Esito = "Invio non riuscito";
+							this.senseDividerStatusBar.SecondaryText = Esito;
 						}
-						if (array3.GetUpperBound(0) >= 2)
+						if (CampiRisposta.GetUpperBound(0) >= 2)
 						{
-							if (int.Parse(array3[2]) > 0)
+							if (int.Parse(CampiRisposta[2]) > 0)
 							{
-								if (int.Parse(array3[2]) == 1)
+								if (int.Parse(CampiRisposta[2]) == 1)
 								{
-									text5 = string.Concat(new object[]
+									Esito = string.Concat(new object[]
 									{
-										text5,
+										Esito,
 										"\r\n E' presente ",
-										int.Parse(array3[2]),
+										int.Parse(CampiRisposta[2]),
 										" JMS in coda"
 									});
 								}
 								else
 								{
-									text5 = string.Concat(new object[]
+									Esito = string.Concat(new object[]
 									{
-										text5,
+										Esito,
 										"\r\n Sono presenti ",
-										int.Parse(array3[2]),
+										int.Parse(CampiRisposta[2]),
 										" JMS in coda"
 									});
 								}
@@ -1065,7 +1065,7 @@ namespace BriteLin
 						}
 					}
 				}
-				SenseMessageBoxTryCatch.MessageBox(text5, ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.OK);
+				SenseMessageBoxTryCatch.MessageBox(Esito, ClassGlobalClass.DialogTitle, SenseMessageBoxButtons.OK);
 			}
 		}
 

@@ -260,8 +260,8 @@ namespace BriteLin
             {
                 Cursor.Current = Cursors.WaitCursor;
                 string result = "";
-                string step1 = ClassGlobalClass.CaptchaSessionId + "\t" + senseTextItem.Text;
-                result = ClassConnection.SendCommandStreamer("continue", step1, false, true);
+                string SendHeader = ClassGlobalClass.CaptchaSessionId + "\t" + senseTextItem.Text;
+                result = ClassConnection.SendCommandStreamer("continue", SendHeader, false, true);
                 Cursor.Current = Cursors.Default;
                 //
                 //In questo caso il risultato restituito è sempre una stringa
