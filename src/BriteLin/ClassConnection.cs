@@ -3274,8 +3274,6 @@ namespace BriteLin
 		 **********************************************************************************/
 		public static string SendMsg(ClassMessaggio MsgSend, ClassServizio Service)
 		{
-			ArrayList Headers = new ArrayList();
-
 			string TextReturn;
 
 			if (MsgSend.Number == string.Empty || MsgSend.Number == null)
@@ -3291,8 +3289,6 @@ namespace BriteLin
 				}
 				return TextReturn;
 			}
-			
-			bool jrecvuti = false;
 			
             System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
             byte[] bytes = encoding.GetBytes(MsgSend.SMSText);
